@@ -1,0 +1,44 @@
+using System;
+using Intuit.Dalvevik.Ttd.Platform.Services;
+
+namespace Intuit.Dalvevik.ServiceBusWindows
+{
+    /// <summary>
+    /// In-process service bus: hands each request to the platform service named by the endpoint and
+    /// returns that service's JSON reply.
+    /// </summary>
+    public static class ServiceBus
+    {
+        public static string SyncGet(string endpoint, string header, string options)
+        {
+            return Dispatch(endpoint, "GET", header, options, null);
+        }
+
+        public static string SyncPost(string endpoint, string header, string options, string body)
+        {
+            return Dispatch(endpoint, "POST", header, options, body);
+        }
+
+        public static string SyncPut(string endpoint, string header, string options, string body)
+        {
+            return Dispatch(endpoint, "PUT", header, options, body);
+        }
+
+        private static string Dispatch(string endpoint, string method, string header, string options, string body)
+        {
+            ServiceConstants.END_POINTS service;
+            if (!Enum.TryParse(endpoint, out service))
+            {
+                throw new ArgumentException("Unknown service bus endpoint - " + endpoint);
+            }
+
+            switch (service)
+            {
+                case ServiceConstants.END_POINTS.HttpService:
+                    return HttpService.Send(method, header, options, body);
+                default:
+                    throw new ArgumentException("Unknown service bus endpoint - " + endpoint);
+            }
+        }
+    }
+}
