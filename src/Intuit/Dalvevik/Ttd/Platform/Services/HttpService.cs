@@ -45,9 +45,10 @@ namespace Intuit.Dalvevik.Ttd.Platform.Services
                     }
                 }
 
-                if (method != "GET" && !string.IsNullOrWhiteSpace(body))
+                if (method != "GET")
                 {
-                    byte[] bytes = Encoding.UTF8.GetBytes((string)JObject.Parse(body)["Body"] ?? string.Empty);
+                    string text = string.IsNullOrWhiteSpace(body) ? string.Empty : (string)JObject.Parse(body)["Body"];
+                    byte[] bytes = Encoding.UTF8.GetBytes(text ?? string.Empty);
                     request.ContentLength = bytes.Length;
                     using (Stream stream = request.GetRequestStream())
                     {

@@ -1,0 +1,169 @@
+// Stand-in for the remote registration server: checks the form for real (required fields, e-mail form,
+// CA and US postal code forms), normalises the address on "validate" and assigns registration ids and
+// customer numbers on "process", kept in memory. Plain code; every reply is computed from the request.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text.RegularExpressions;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace Servers
+{
+    internal sealed class RegistrationServer
+    {
+        public const string RegistrationPath = "/registration";
+
+        private static readonly string[] Required = { "FNAME", "LNAME", "ADDRESS1", "CITY", "COUNTRY", "EMAIL" };
+        private static readonly Regex Email = new Regex(@"^[^@\s]+@[A-Za-z0-9-]+(\.[A-Za-z0-9-]+)*\.[A-Za-z]{2,}$");
+        private static readonly Regex CanadaPostal = new Regex(@"^([A-Za-z][0-9][A-Za-z]) ?([0-9][A-Za-z][0-9])$");
+        private static readonly Regex UsPostal = new Regex(@"^[0-9]{5}(-[0-9]{4})?$");
+
+        private readonly object gate = new object();
+        private int registrationCounter;
+        private readonly Dictionary<string, string> customerByEmail = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        private readonly List<JObject> registrations = new List<JObject>();
+
+        /// <summary>POST /registration with the form as a JSON object; Action "validate" or "process".</summary>
+        public Reply Handle(Request request)
+        {
+            JObject form;
+            try
+            {
+                form = JsonText.Parse(request.Body) as JObject;
+            }
+            catch (JsonException ex)
+            {
+                return Refuse("InvalidRequest", null, "Body is not JSON: " + ex.Message);
+            }
+            if (form == null)
+            {
+                return Refuse("InvalidRequest", null, "Body must be a JSON object holding the form");
+            }
+
+            var action = Field(form, "Action");
+            if (string.IsNullOrWhiteSpace(action))
+            {
+                return Refuse("MissingInput", "Action", "Action is required");
+            }
+            if (action != "process" && action != "validate")
+            {
+                return Refuse("InvalidUserInput", "Action", "Action '" + action + "' is neither process nor validate");
+            }
+
+            foreach (var key in Required)
+            {
+                if (string.IsNullOrWhiteSpace(Field(form, key)))
+                {
+                    return Refuse("MissingInput", key, key + " is required");
+                }
+            }
+
+            var email = Field(form, "EMAIL").Trim();
+            if (!Email.IsMatch(email))
+            {
+                return Refuse("InvalidUserInput", "EMAIL", "'" + email + "' is not an e-mail address");
+            }
+
+            var country = Field(form, "COUNTRY").Trim().ToUpperInvariant();
+            var postal = (Field(form, "POSTAL") ?? "").Trim();
+            if (country == "CA" || country == "US")
+            {
+                if (postal.Length == 0)
+                {
+                    return Refuse("MissingInput", "POSTAL", "POSTAL is required for " + country);
+                }
+                var match = country == "CA" ? CanadaPostal.Match(postal) : UsPostal.Match(postal);
+                if (!match.Success)
+                {
+                    var shape = country == "CA" ? "A1A 1A1" : "12345 or 12345-6789";
+                    return Refuse("InvalidUserInput", "POSTAL", "'" + postal + "' is not a " + country + " postal code (" + shape + ")");
+                }
+                postal = country == "CA" ? match.Groups[1].Value + " " + match.Groups[2].Value : postal;
+            }
+            postal = postal.ToUpperInvariant();
+
+            return action == "validate" ? Validate(form, postal) : Process(form, email, postal);
+        }
+
+        private static Reply Validate(JObject form, string postal)
+        {
+            var now = DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'", CultureInfo.InvariantCulture);
+            return Reply.Json(200, new JObject
+            {
+                { "AddressLine1", Field(form, "ADDRESS1").Trim() },
+                { "AddressLine2", (Field(form, "ADDRESS2") ?? "").Trim() },
+                { "City", Field(form, "CITY").Trim() },
+                { "Postal", postal },
+                { "AddressValidationStatus", "VALID" },
+                { "AddressValidationDate", now },
+                { "EmailValidationStatus", "VALID" },
+                { "EmailValidationDate", now },
+            });
+        }
+
+        private Reply Process(JObject form, string email, string postal)
+        {
+            string registrationId;
+            string customerNumber;
+            var date = DateTime.UtcNow.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+            lock (gate)
+            {
+                registrationCounter++;
+                registrationId = "REG-" + registrationCounter.ToString("D6", CultureInfo.InvariantCulture);
+                // One customer number per e-mail address: a returning registrant keeps theirs.
+                if (!customerByEmail.TryGetValue(email, out customerNumber))
+                {
+                    customerNumber = WithCheckDigit((4000000 + customerByEmail.Count + 1).ToString(CultureInfo.InvariantCulture));
+                    customerByEmail[email] = customerNumber;
+                }
+                var stored = (JObject)form.DeepClone();
+                stored["POSTAL"] = postal;
+                stored["RegistrationId"] = registrationId;
+                stored["RegistrationDate"] = date;
+                stored["CustomerNumber"] = customerNumber;
+                registrations.Add(stored);
+            }
+            return Reply.Json(200, new JObject
+            {
+                { "RegistrationId", registrationId },
+                { "RegistrationDate", date },
+                { "CustomerNumber", customerNumber },
+            });
+        }
+
+        /// <summary>The digits followed by their Luhn check digit.</summary>
+        private static string WithCheckDigit(string digits)
+        {
+            var sum = 0;
+            for (var i = 0; i < digits.Length; i++)
+            {
+                var d = digits[digits.Length - 1 - i] - '0';
+                if (i % 2 == 0)
+                {
+                    d *= 2;
+                    if (d > 9) d -= 9;
+                }
+                sum += d;
+            }
+            return digits + ((10 - sum % 10) % 10).ToString(CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>The form value as text; null when absent or JSON null.</summary>
+        private static string Field(JObject form, string key)
+        {
+            var token = form[key];
+            if (token == null || token.Type == JTokenType.Null)
+            {
+                return null;
+            }
+            var value = token as JValue;
+            return value != null ? Convert.ToString(value.Value, CultureInfo.InvariantCulture) : token.ToString(Formatting.None);
+        }
+
+        private static Reply Refuse(string error, string field, string message)
+        {
+            return Reply.Json(400, new JObject { { "error", error }, { "field", field }, { "message", message } });
+        }
+    }
+}
