@@ -1,3 +1,4 @@
+using System.Collections.Specialized;
 using System.Configuration;
 
 namespace Intuit.Dalvevik.Ttd.Platform.Services.Util
@@ -8,12 +9,17 @@ namespace Intuit.Dalvevik.Ttd.Platform.Services.Util
     public static class ConfigurationUtil
     {
         /// <summary>
+        /// Read once: under Mono, System.Web can swap the configuration system later in the run.
+        /// </summary>
+        private static readonly NameValueCollection settings = new NameValueCollection(ConfigurationManager.AppSettings);
+
+        /// <summary>
         /// Returns the setting, or defaultValue when the key is absent. accessMethod names the
         /// caller's accessor and only goes to the log.
         /// </summary>
         public static string GetString(string key, string defaultValue = null, string accessMethod = "GetValue")
         {
-            string value = ConfigurationManager.AppSettings[key];
+            string value = settings[key];
             if (value == null)
             {
                 Log.Info(typeof(ConfigurationUtil).ToString(), accessMethod + ": no setting " + key + ", default used");
