@@ -5,7 +5,8 @@ namespace Intuit.Dalvevik.ServiceBusWindows
 {
     /// <summary>
     /// In-process service bus: hands each request to the platform service named by the endpoint and
-    /// returns that service's JSON reply.
+    /// returns that service's JSON reply. The navigation, topic and registration services take their
+    /// request in the header argument, a navigation PUT in the body.
     /// </summary>
     public static class ServiceBus
     {
@@ -36,6 +37,12 @@ namespace Intuit.Dalvevik.ServiceBusWindows
             {
                 case ServiceConstants.END_POINTS.HttpService:
                     return HttpService.Send(method, header, options, body);
+                case ServiceConstants.END_POINTS.NavigationService:
+                    return method == "PUT" ? NavigationService.Put(body) : NavigationService.Get(header);
+                case ServiceConstants.END_POINTS.FuegoService:
+                    return FuegoService.Get(header);
+                case ServiceConstants.END_POINTS.RegistrationService:
+                    return RegistrationService.Post(header);
                 default:
                     throw new ArgumentException("Unknown service bus endpoint - " + endpoint);
             }
