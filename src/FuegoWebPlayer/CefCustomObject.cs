@@ -2,13 +2,13 @@ using Intuit.Dalvevik.Ttd.Models;
 using Intuit.Dalvevik.Ttd.Models.Analytics;
 using Intuit.Dalvevik.Ttd.Models.Navigation;
 using Intuit.Dalvevik.Ttd.Models.RegistrationModel;
-using Intuit.Dalvevik.Ttd.Models.Settings;
 using Intuit.Dalvevik.Ttd.Platform.Services;
 using Intuit.Dalvevik.Ttd.Platform.Services.Util;
 using Intuit.Dalvevik.Ttd.Services.Models;
 using Intuit.Dalvevik.Ttd.Views.EventManagerBase;
 using Intuit.Dalvevik.Ttd.Views.EventManagerBase.CustomEventArgs;
 using Intuit.Dalvevik.Ttd.Views.EventManagerBase.Mediator;
+using EventManager = Intuit.Dalvevik.Ttd.Views.EventManagerBase.EventManager;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -101,7 +101,7 @@ namespace Intuit.Dalvevik.Ttd.Views.FuegoWebPlayer
             bool autoShowDevTools = false;
             // A missing or unparsable setting leaves autoShowDevTools false, so DevTools opens
             // only when the value is explicitly "true".
-            bool.TryParse(Util.ConfigurationUtil.GetString(AutoShowDevToolsOnStart, "false"), out autoShowDevTools);
+            bool.TryParse(ConfigurationUtil.GetString(AutoShowDevToolsOnStart, "false"), out autoShowDevTools);
             if (autoShowDevTools)
                 { showDevTools(); }
         }
@@ -145,10 +145,10 @@ namespace Intuit.Dalvevik.Ttd.Views.FuegoWebPlayer
             }
             else
             {
-                Util.Log.Error(TAG, "Json Deserialization Error: " + response.Message);
+                Log.Error(TAG, "Json Deserialization Error: " + response.Message);
                 if (response.Content != null && !string.IsNullOrEmpty(response.Content.Details))
                 {
-                    Util.Log.Error(TAG, "Content: " + response.Content.Details);
+                    Log.Error(TAG, "Content: " + response.Content.Details);
                 }
                 // Any failure status moves the flow to its last step instead of the next one.
                 EventManager.EventMediator.Publish(Mediator.Events.Navigate.NavigateAction, null, new NavigateEventArgs(FlowAction.Last));
@@ -190,12 +190,12 @@ namespace Intuit.Dalvevik.Ttd.Views.FuegoWebPlayer
 
         public void logInfo(string message)
         {
-            Util.Log.Info(TAG, message);
+            Log.Info(TAG, message);
         }
 
         public void logError(string message)
         {
-            Util.Log.Error(TAG, message);
+            Log.Error(TAG, message);
             // Logging an error from the page also ends any progress indicator. This lets a failed
             // page step release the busy state.
             EventManager.EventMediator.Publish(Mediator.Events.EndProgress, this, new ProgressEventArgs());
@@ -363,13 +363,14 @@ namespace Intuit.Dalvevik.Ttd.Views.FuegoWebPlayer
                     {
                         webPlayer.ExecuteJavascriptAsync(this.setDataModelJSMethodName, "registration.PersonalInfo.Province", " ");
                     }
+                    // The postal code goes back to the field PerformRegSvcInteraction read it from.
                     if (RegistrationModel.Data.PersonalInfo.RegistrationInfo.Country == Country.Canada)
                     { 
-                        webPlayer.ExecuteJavascriptAsync(this.setDataModelJSMethodName, "registration.PersonalInfo.NonCanadaZipCode", output.Postal);
+                        webPlayer.ExecuteJavascriptAsync(this.setDataModelJSMethodName, "registration.PersonalInfo.CanadaZipCode", output.Postal);
                     }
                     else
                     { 
-                        webPlayer.ExecuteJavascriptAsync(this.setDataModelJSMethodName, "registration.PersonalInfo.CanadaZipCode", output.Postal);
+                        webPlayer.ExecuteJavascriptAsync(this.setDataModelJSMethodName, "registration.PersonalInfo.NonCanadaZipCode", output.Postal);
                     }
                     // The validation dates and statuses are always written back. The next
                     // registration submit reads them from the page data and sends them as the
@@ -381,10 +382,10 @@ namespace Intuit.Dalvevik.Ttd.Views.FuegoWebPlayer
                 }
                 else
                 {
-                    Util.Log.Error(TAG, "Json Deserialization Error: " + response.Message);
+                    Log.Error(TAG, "Json Deserialization Error: " + response.Message);
                     if (response.Content != null && !string.IsNullOrEmpty(response.Content.Details))
                     {
-                        Util.Log.Error(TAG, "Content: " + response.Content.Details);
+                        Log.Error(TAG, "Content: " + response.Content.Details);
                     }
                     EventManager.EventMediator.Publish(Mediator.Events.Navigate.NavigateAction, null, new NavigateEventArgs(FlowAction.Last));
                 }

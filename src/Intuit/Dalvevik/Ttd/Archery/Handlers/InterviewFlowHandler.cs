@@ -7,7 +7,6 @@ using Newtonsoft.Json;
 using System.Linq;
 using Intuit.Dalvevik.Ttd.Models.Navigation;
 using Newtonsoft.Json.Linq;
-using Intuit.Dalvevik.Ttd.Archery.Commands;
 
 namespace Intuit.Dalvevik.Ttd.Archery.Handlers
 {
