@@ -227,6 +227,10 @@ namespace Servers
             {
                 return Only(request, "GET", () => ForwardLink(request.Path.Substring(fwlink.Length)));
             }
+            if (request.Path.StartsWith(RegistrationServer.RegistrationPath + "/", StringComparison.Ordinal))
+            {
+                return Only(request, "GET", () => registration.Find(request.Path.Substring(RegistrationServer.RegistrationPath.Length + 1)));
+            }
             switch (request.Path)
             {
                 case SignInService.ClientsPath:

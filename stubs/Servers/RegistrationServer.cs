@@ -1,6 +1,7 @@
 // Stand-in for the remote registration server: checks the form for real (required fields, e-mail form,
 // CA and US postal code forms), normalises the address on "validate" and assigns registration ids and
-// customer numbers on "process", kept in memory. Plain code; every reply is computed from the request.
+// customer numbers on "process", kept in memory and read back by id. Plain code; every reply is computed
+// from the request.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -84,6 +85,18 @@ namespace Servers
             postal = postal.ToUpperInvariant();
 
             return action == "validate" ? Validate(form, postal) : Process(form, email, postal);
+        }
+
+        /// <summary>GET /registration/&lt;RegistrationId&gt;: the form as registered, with what was assigned.</summary>
+        public Reply Find(string registrationId)
+        {
+            lock (gate)
+            {
+                var stored = registrations.Find(r => (string)r["RegistrationId"] == registrationId);
+                return stored != null
+                    ? Reply.Json(200, stored.DeepClone())
+                    : Reply.Error(404, "UnknownRegistration", "No registration '" + registrationId + "'");
+            }
         }
 
         private static Reply Validate(JObject form, string postal)
