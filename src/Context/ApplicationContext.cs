@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Intuit.Dalvevik.Ttd.Platform.Services.Util;
 
 namespace Intuit.Dalvevik.Ttd.Views.Context
@@ -38,7 +39,7 @@ namespace Intuit.Dalvevik.Ttd.Views.Context
             }
         }
 
-        public string MetaConfigurationDetails { get; set; }
+        public Dictionary<string, string> MetaConfigurationDetails { get; set; } = new Dictionary<string, string>();
 
         public IContext getContext()
         {
