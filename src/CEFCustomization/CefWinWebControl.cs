@@ -309,7 +309,7 @@ namespace Intuit.Dalvevik.Ttd.Views.CEFCustomization
 
             myUrlAllowList.Clear();
 
-            var allowSplits = "vendor-region.example;vendor-local.example;vendor.example;vendor-net.example;vendorcdn.example;youtube.com;launchdarkly.com".Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+            var allowSplits = CEFConstants.CEF_DOMAIN_ALLOW_LIST.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
             if (allowSplits != null)
             {
                 foreach (var splitSite in allowSplits)
