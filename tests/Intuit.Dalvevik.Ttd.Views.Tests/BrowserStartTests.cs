@@ -1,3 +1,4 @@
+using System.IO;
 using CefSharp;
 using Intuit.Dalvevik.Ttd.Views.CEFCustomization;
 using Intuit.Dalvevik.Ttd.Views.FuegoWebPlayer;
@@ -26,6 +27,22 @@ namespace Intuit.Dalvevik.Ttd.Views.Tests
             {
                 Cef.Shutdown();
             }
+        }
+
+        [Fact]
+        public void TheResourceSchemeServesTheEmbeddedStepPage()
+        {
+            var handler = new EmbeddedResourceSchemeHandler();
+            var callback = new Callback();
+
+            Assert.Equal(CefReturnValue.ContinueAsync, handler.ProcessRequestAsync(new Request { Url = "resource://assets/turbotax/step.html" }, callback));
+            Assert.True(callback.IsContinued);
+            Assert.Equal("text/html", handler.MimeType);
+            Assert.Contains("function setStepMarkup(", new StreamReader(handler.Stream).ReadToEnd());
+
+            var missing = new EmbeddedResourceSchemeHandler();
+            missing.ProcessRequestAsync(new Request { Url = "resource://assets/turbotax/missing.html" }, new Callback());
+            Assert.Null(missing.Stream);
         }
     }
 }

@@ -1,6 +1,5 @@
 using CefSharp;
 using CefSharp.Wpf;
-using Intuit.Dalvevik.Ttd.Platform.Services.Configuration;
 using Intuit.Dalvevik.Ttd.Platform.Services.Util;
 using Intuit.Dalvevik.Ttd.Views.CEFCustomization;
 using Intuit.Dalvevik.Ttd.Views.EventManagerBase.Mediator;
@@ -65,8 +64,6 @@ namespace Intuit.Dalvevik.Ttd.Views.Native.TurboTax.Interview
             // The bridge object is registered before the page's first load, so page scripts can
             // bind it as soon as the page runs.
             this.InjectObject();
-            // The handler attached here is empty; Browser_IsBrowserInitializedChanged, the only
-            // code that sets isBrowserInitialized, is not attached anywhere in this class.
             browser.IsBrowserInitializedChanged += OnIsBrowserInitializedChanged;
 
             // Loaded is subscribed both here and in the constructor, so both handlers run on each
@@ -76,13 +73,14 @@ namespace Intuit.Dalvevik.Ttd.Views.Native.TurboTax.Interview
 
         private void OnIsBrowserInitializedChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            Browser_IsBrowserInitializedChanged(sender, System.EventArgs.Empty);
         }
         private void TTInterviewUC_Loaded(object sender, RoutedEventArgs e)
         {
             this.isBrowserLoaded = true;
             this.SetJSSections();
         }
-        private void Browser_IsBrowserInitializedChanged(object sender, EventArgs e)
+        private void Browser_IsBrowserInitializedChanged(object sender, System.EventArgs e)
         {
             this.isBrowserInitialized = browser.IsBrowserInitialized;
             ShowDevTools();
@@ -108,7 +106,7 @@ namespace Intuit.Dalvevik.Ttd.Views.Native.TurboTax.Interview
             this.isJSInjected = true;
             SetJSSections();
             browser.ExecuteScriptAsync("document.getElementById('_lang').setAttribute('value', 'en')");
-            Util.Log.Info(TAG, "Object " + e.ObjectName + " was bound successfully");
+            Log.Info(TAG, "Object " + e.ObjectName + " was bound successfully");
         }
 
         /// <summary>
