@@ -1,6 +1,5 @@
 using Intuit.AppShell.Native.ResponseModel;
 using Intuit.AppShell.Native.WindowsAppShell;
-using Intuit.Dalvevik.Ttd.Models.NativeAppShell;
 using Intuit.Dalvevik.Ttd.Platform.Services.Util;
 using Intuit.Dalvevik.Ttd.Views.CEFCustomization;
 using Intuit.Dalvevik.Ttd.Views.ECommerce;

@@ -9,7 +9,6 @@ using Intuit.AppShell.Native.ResponseModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using Intuit.Dalvevik.Ttd.Models.NativeAppShell;
 using Intuit.Dalvevik.Ttd.Views.CEFCustomization;
 using Intuit.Dalvevik.Ttd.Views.ECommerce;
 using Intuit.AppShell.Native.WindowsAppShell;
