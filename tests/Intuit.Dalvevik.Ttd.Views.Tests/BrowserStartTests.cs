@@ -30,8 +30,12 @@ namespace Intuit.Dalvevik.Ttd.Views.Tests
         }
 
         [Fact]
-        public void TheResourceSchemeServesTheEmbeddedStepPage()
+        public void TheResourceSchemeServesThePlayerAndStepPages()
         {
+            var player = new EmbeddedResourceSchemeHandler();
+            player.ProcessRequestAsync(new Request { Url = "resource://assets/player/player.html" }, new Callback());
+            Assert.Contains("function setData(", new StreamReader(player.Stream).ReadToEnd());
+
             var handler = new EmbeddedResourceSchemeHandler();
             var callback = new Callback();
 
