@@ -159,9 +159,6 @@ namespace CefSharp
 
         /// <summary>Registers <paramref name="objectToBind"/> under <paramref name="name"/>.</summary>
         void Register(string name, object objectToBind, bool isAsync = false, BindingOptions options = null);
-
-        /// <summary>Whether something is registered under <paramref name="name"/>.</summary>
-        bool IsBound(string name);
     }
 
     /// <summary>Browser settings (marker).</summary>

@@ -13,15 +13,12 @@ namespace CefSharp
     }
 
     /// <summary>
-    /// Objects registered by name for page scripts. A page's bind request is made through
-    /// <see cref="BindObjects"/>: names nothing is registered under raise <see cref="ResolveObject"/>
-    /// (a handler may register then), and every name registered afterwards raises
-    /// <see cref="ObjectBoundInJavascript"/>.
+    /// Objects registered by name for page scripts. No page runs here, so the binding events are
+    /// never raised.
     /// </summary>
     public class JavascriptObjectRepository : IJavascriptObjectRepository
     {
-        private readonly object sync = new object();
-        private readonly Dictionary<string, Registration> objects = new Dictionary<string, Registration>(StringComparer.Ordinal);
+        private readonly Dictionary<string, object> objects = new Dictionary<string, object>(StringComparer.Ordinal);
 
         /// <summary>Raised when a page asks for a name nothing is registered under.</summary>
         public event EventHandler<JavascriptBindingEventArgs> ResolveObject;
@@ -44,105 +41,15 @@ namespace CefSharp
                 throw new ArgumentNullException(nameof(objectToBind));
             }
 
-            lock (sync)
+            lock (objects)
             {
                 if (objects.ContainsKey(name))
                 {
                     throw new ArgumentException("An object is already registered as '" + name + "'.", nameof(name));
                 }
 
-                objects.Add(name, new Registration(objectToBind, isAsync, options ?? new BindingOptions()));
+                objects.Add(name, objectToBind);
             }
-        }
-
-        /// <summary>Whether something is registered under <paramref name="name"/>.</summary>
-        public bool IsBound(string name)
-        {
-            lock (sync)
-            {
-                return name != null && objects.ContainsKey(name);
-            }
-        }
-
-        /// <summary>The object registered under <paramref name="name"/>, or null.</summary>
-        public object GetObject(string name)
-        {
-            return Find(name)?.Value;
-        }
-
-        /// <summary>Whether the object under <paramref name="name"/> was registered as async (false if none).</summary>
-        public bool IsAsync(string name)
-        {
-            return Find(name)?.IsAsync ?? false;
-        }
-
-        /// <summary>The binding options of the object under <paramref name="name"/>, or null.</summary>
-        public BindingOptions GetBindingOptions(string name)
-        {
-            return Find(name)?.Options;
-        }
-
-        /// <summary>
-        /// Binds <paramref name="objectNames"/> as a page asks for them (all registered names when
-        /// none are given) and returns the names that were bound.
-        /// </summary>
-        public IList<string> BindObjects(params string[] objectNames)
-        {
-            string[] names = objectNames;
-            if (names == null || names.Length == 0)
-            {
-                lock (sync)
-                {
-                    names = new List<string>(objects.Keys).ToArray();
-                }
-            }
-
-            var bound = new List<string>();
-            foreach (var name in names)
-            {
-                if (string.IsNullOrEmpty(name))
-                {
-                    continue;
-                }
-
-                if (!IsBound(name))
-                {
-                    ResolveObject?.Invoke(this, new JavascriptBindingEventArgs(this, name));
-                }
-
-                if (IsBound(name))
-                {
-                    bound.Add(name);
-                    ObjectBoundInJavascript?.Invoke(this, new JavascriptBindingCompleteEventArgs(this, name));
-                }
-            }
-
-            return bound;
-        }
-
-        private Registration Find(string name)
-        {
-            lock (sync)
-            {
-                Registration registration;
-                return name != null && objects.TryGetValue(name, out registration) ? registration : null;
-            }
-        }
-
-        private sealed class Registration
-        {
-            public Registration(object value, bool isAsync, BindingOptions options)
-            {
-                Value = value;
-                IsAsync = isAsync;
-                Options = options;
-            }
-
-            public object Value { get; }
-
-            public bool IsAsync { get; }
-
-            public BindingOptions Options { get; }
         }
     }
 }

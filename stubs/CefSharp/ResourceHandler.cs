@@ -19,8 +19,6 @@ namespace CefSharp
             MimeType = mimeType;
             Stream = stream;
             AutoDisposeStream = autoDisposeStream;
-            Charset = charset;
-            StatusCode = 200;
         }
 
         /// <summary>The MIME type of the response.</summary>
@@ -31,12 +29,6 @@ namespace CefSharp
 
         /// <summary>Whether <see cref="Dispose"/> disposes <see cref="Stream"/>.</summary>
         public bool AutoDisposeStream { get; set; }
-
-        /// <summary>The character set of a text response, or null.</summary>
-        public Encoding Charset { get; set; }
-
-        /// <summary>The HTTP status of the response.</summary>
-        public int StatusCode { get; set; }
 
         /// <summary>
         /// Begins handling <paramref name="request"/>. The stream given at construction is ready,
@@ -126,37 +118,22 @@ namespace CefSharp
         public byte[] Bytes { get; set; }
     }
 
-    /// <summary>A callback that records how it was used.</summary>
+    /// <summary>A callback that records whether the request may go on.</summary>
     public class Callback : ICallback
     {
-        /// <summary>How many times <see cref="Continue"/> was called.</summary>
-        public int ContinueCount { get; private set; }
-
-        /// <summary>How many times <see cref="Cancel"/> was called.</summary>
-        public int CancelCount { get; private set; }
-
         /// <summary>Whether <see cref="Continue"/> was called.</summary>
-        public bool IsContinued
-        {
-            get { return ContinueCount > 0; }
-        }
-
-        /// <summary>Whether <see cref="Cancel"/> was called.</summary>
-        public bool IsCancelled
-        {
-            get { return CancelCount > 0; }
-        }
+        public bool IsContinued { get; private set; }
 
         /// <summary>Records that the request may go on.</summary>
         public void Continue()
         {
-            ContinueCount++;
+            IsContinued = true;
         }
 
         /// <summary>Records that the request was cancelled.</summary>
         public void Cancel()
         {
-            CancelCount++;
+            IsContinued = false;
         }
     }
 }
