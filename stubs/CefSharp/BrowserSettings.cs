@@ -1,6 +1,4 @@
 // Stand-in for the embedded-browser library: small plain types the browser controls hand around.
-using System;
-
 namespace CefSharp
 {
     /// <summary>Per-browser settings (none are read: nothing renders).</summary>
@@ -8,41 +6,17 @@ namespace CefSharp
     {
     }
 
-    /// <summary>A cookie.</summary>
+    /// <summary>A cookie (marker: no cookie is ever handed over here).</summary>
     public class Cookie
     {
-        /// <summary>The name.</summary>
-        public string Name { get; set; }
-
-        /// <summary>The value.</summary>
-        public string Value { get; set; }
-
-        /// <summary>The domain.</summary>
-        public string Domain { get; set; }
-
-        /// <summary>The path.</summary>
-        public string Path { get; set; }
-
-        /// <summary>When it expires, or null for a session cookie.</summary>
-        public DateTime? Expires { get; set; }
     }
 
     /// <summary>Joins a browser control to the engine. No browser process is started here.</summary>
     public class ManagedCefBrowserAdapter
     {
-        /// <summary>Creates the adapter of <paramref name="webBrowser"/>.</summary>
-        /// <exception cref="ArgumentNullException"><paramref name="webBrowser"/> is null.</exception>
         public ManagedCefBrowserAdapter(IWebBrowser webBrowser, bool offScreenRendering)
         {
-            WebBrowser = webBrowser ?? throw new ArgumentNullException(nameof(webBrowser));
-            OffScreenRendering = offScreenRendering;
         }
-
-        /// <summary>The browser control.</summary>
-        public IWebBrowser WebBrowser { get; }
-
-        /// <summary>Whether the browser renders off screen.</summary>
-        public bool OffScreenRendering { get; }
     }
 
     /// <summary>The host side of a browser control: keeps the settings it is given.</summary>

@@ -59,17 +59,11 @@ namespace CefSharp
         }
 
         /// <summary>
-        /// Starts the engine with <paramref name="settings"/>, taking its registered schemes.
-        /// Returns false, changing nothing, if the engine is already initialized.
+        /// Starts the engine with the schemes registered in <paramref name="settings"/>. Returns
+        /// false, changing nothing, if the engine is already initialized.
         /// </summary>
-        /// <exception cref="ArgumentNullException"><paramref name="settings"/> is null.</exception>
         public static bool Initialize(CefSettings settings)
         {
-            if (settings == null)
-            {
-                throw new ArgumentNullException(nameof(settings));
-            }
-
             lock (sync)
             {
                 if (initialized)
@@ -91,8 +85,7 @@ namespace CefSharp
         /// <summary>
         /// Stops the engine: disposes every object given to <see cref="AddDisposable"/> (last added
         /// first), forgets the schemes and clears the initialized flag. Does nothing if the engine
-        /// is not initialized. If disposals throw, all are still run and the errors are thrown
-        /// together afterwards.
+        /// is not initialized.
         /// </summary>
         public static void Shutdown()
         {
@@ -110,40 +103,16 @@ namespace CefSharp
                 initialized = false;
             }
 
-            var errors = new List<Exception>();
-            for (int i = toDispose.Count - 1; i >= 0; i--)
-            {
-                try
-                {
-                    toDispose[i].Dispose();
-                }
-                catch (Exception ex)
-                {
-                    errors.Add(ex);
-                }
-            }
-
-            if (errors.Count > 0)
-            {
-                throw new AggregateException("Disposing at shutdown failed.", errors);
-            }
+            toDispose.Reverse();
+            toDispose.ForEach(item => item.Dispose());
         }
 
         /// <summary>Has <paramref name="item"/> disposed at <see cref="Shutdown"/>.</summary>
-        /// <exception cref="ArgumentNullException"><paramref name="item"/> is null.</exception>
         public static void AddDisposable(IDisposable item)
         {
-            if (item == null)
-            {
-                throw new ArgumentNullException(nameof(item));
-            }
-
             lock (sync)
             {
-                if (!disposables.Contains(item))
-                {
-                    disposables.Add(item);
-                }
+                disposables.Add(item);
             }
         }
 
@@ -157,17 +126,11 @@ namespace CefSharp
         }
 
         /// <summary>
-        /// The factory registered for <paramref name="schemeName"/> (case-insensitive) in the
-        /// settings given to <see cref="Initialize"/>; null if none or if the engine is not initialized.
+        /// The factory registered for <paramref name="schemeName"/> in the settings given to
+        /// <see cref="Initialize"/>; null if none or if the engine is not initialized.
         /// </summary>
-        /// <exception cref="ArgumentNullException"><paramref name="schemeName"/> is null.</exception>
         public static ISchemeHandlerFactory GetSchemeHandlerFactory(string schemeName)
         {
-            if (schemeName == null)
-            {
-                throw new ArgumentNullException(nameof(schemeName));
-            }
-
             lock (sync)
             {
                 ISchemeHandlerFactory factory;
@@ -222,33 +185,8 @@ namespace CefSharp
         }
 
         /// <summary>Registers a scheme and the factory that serves it.</summary>
-        /// <exception cref="ArgumentNullException"><paramref name="scheme"/> or its factory is null.</exception>
-        /// <exception cref="ArgumentException">The scheme name is empty or already registered (case-insensitive).</exception>
         public void RegisterScheme(CefCustomScheme scheme)
         {
-            if (scheme == null)
-            {
-                throw new ArgumentNullException(nameof(scheme));
-            }
-
-            if (string.IsNullOrEmpty(scheme.SchemeName))
-            {
-                throw new ArgumentException("The scheme has no name.", nameof(scheme));
-            }
-
-            if (scheme.SchemeHandlerFactory == null)
-            {
-                throw new ArgumentNullException(nameof(scheme), "The scheme has no handler factory.");
-            }
-
-            foreach (var registered in customSchemes)
-            {
-                if (string.Equals(registered.SchemeName, scheme.SchemeName, StringComparison.OrdinalIgnoreCase))
-                {
-                    throw new ArgumentException("The scheme '" + scheme.SchemeName + "' is already registered.", nameof(scheme));
-                }
-            }
-
             customSchemes.Add(scheme);
         }
     }

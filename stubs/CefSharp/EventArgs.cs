@@ -7,13 +7,12 @@ namespace CefSharp
     public class LoadErrorEventArgs : EventArgs
     {
         /// <summary>Creates the arguments of a failed load.</summary>
-        public LoadErrorEventArgs(IBrowser browser, IFrame frame, CefErrorCode errorCode, string errorText, string failedUrl)
+        public LoadErrorEventArgs(IBrowser browser, IFrame frame, CefErrorCode errorCode, string errorText)
         {
             Browser = browser;
             Frame = frame;
             ErrorCode = errorCode;
             ErrorText = errorText;
-            FailedUrl = failedUrl;
         }
 
         /// <summary>The browser.</summary>
@@ -27,23 +26,16 @@ namespace CefSharp
 
         /// <summary>The error text.</summary>
         public string ErrorText { get; }
-
-        /// <summary>The URL that failed.</summary>
-        public string FailedUrl { get; }
     }
 
     /// <summary>Loading started or stopped.</summary>
     public class LoadingStateChangedEventArgs : EventArgs
     {
         /// <summary>Creates the arguments of a loading change.</summary>
-        public LoadingStateChangedEventArgs(IBrowser browser, bool isLoading)
+        public LoadingStateChangedEventArgs(bool isLoading)
         {
-            Browser = browser;
             IsLoading = isLoading;
         }
-
-        /// <summary>The browser.</summary>
-        public IBrowser Browser { get; }
 
         /// <summary>Whether the browser is now loading.</summary>
         public bool IsLoading { get; }
@@ -53,21 +45,13 @@ namespace CefSharp
     public class FrameLoadEndEventArgs : EventArgs
     {
         /// <summary>Creates the arguments of a finished frame load.</summary>
-        public FrameLoadEndEventArgs(IBrowser browser, IFrame frame, int httpStatusCode)
+        public FrameLoadEndEventArgs(IFrame frame)
         {
-            Browser = browser;
             Frame = frame;
-            HttpStatusCode = httpStatusCode;
         }
-
-        /// <summary>The browser.</summary>
-        public IBrowser Browser { get; }
 
         /// <summary>The frame.</summary>
         public IFrame Frame { get; }
-
-        /// <summary>The HTTP status of the load.</summary>
-        public int HttpStatusCode { get; }
     }
 }
 

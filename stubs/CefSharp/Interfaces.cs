@@ -11,41 +11,6 @@ namespace CefSharp
     /// <summary>What the WPF and the Windows Forms browser controls share.</summary>
     public interface IWebBrowser : IDisposable
     {
-        /// <summary>Raised when a load fails.</summary>
-        event EventHandler<LoadErrorEventArgs> LoadError;
-
-        /// <summary>Raised when loading starts or stops.</summary>
-        event EventHandler<LoadingStateChangedEventArgs> LoadingStateChanged;
-
-        /// <summary>Raised when a frame has finished loading.</summary>
-        event EventHandler<FrameLoadEndEventArgs> FrameLoadEnd;
-
-        /// <summary>The address shown (or asked for).</summary>
-        string Address { get; }
-
-        /// <summary>Whether the engine has created the browser behind the control.</summary>
-        bool IsBrowserInitialized { get; }
-
-        /// <summary>The objects bound into page scripts.</summary>
-        IJavascriptObjectRepository JavascriptObjectRepository { get; }
-
-        /// <summary>Handles navigation and request events.</summary>
-        IRequestHandler RequestHandler { get; set; }
-
-        /// <summary>Handles pop-ups and browser life span.</summary>
-        ILifeSpanHandler LifeSpanHandler { get; set; }
-
-        /// <summary>Handles the context menu.</summary>
-        IContextMenuHandler MenuHandler { get; set; }
-
-        /// <summary>Navigates to <paramref name="url"/>.</summary>
-        void Load(string url);
-
-        /// <summary>Loads <paramref name="html"/> as if it came from <paramref name="url"/>.</summary>
-        void LoadHtml(string html, string url);
-
-        /// <summary>Runs a script in the main frame without waiting for it.</summary>
-        void ExecuteScriptAsync(string script);
     }
 
     /// <summary>A browser instance (one per control).</summary>

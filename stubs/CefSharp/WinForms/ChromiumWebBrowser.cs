@@ -4,7 +4,7 @@ using System;
 namespace CefSharp.WinForms
 {
     /// <summary>
-    /// The Windows Forms browser control. It keeps its address, handlers and script objects; no
+    /// The Windows Forms browser control. It keeps its handlers; no
     /// browser is created, so it never becomes initialized and raises no load events.
     /// </summary>
     public class ChromiumWebBrowser : System.Windows.Forms.Control, IWebBrowser
@@ -14,8 +14,6 @@ namespace CefSharp.WinForms
         /// <summary>Creates the control for <paramref name="address"/>.</summary>
         public ChromiumWebBrowser(string address)
         {
-            Address = address;
-            JavascriptObjectRepository = new JavascriptObjectRepository();
         }
 
 #pragma warning disable CS0067 // Raised only by a browser, and none is created: nothing renders.
@@ -28,21 +26,13 @@ namespace CefSharp.WinForms
         /// <summary>Raised when loading starts or stops.</summary>
         public event EventHandler<LoadingStateChangedEventArgs> LoadingStateChanged;
 
-        /// <summary>Raised when a frame has finished loading.</summary>
-        public event EventHandler<FrameLoadEndEventArgs> FrameLoadEnd;
 #pragma warning restore CS0067
-
-        /// <summary>The address asked for last.</summary>
-        public string Address { get; private set; }
 
         /// <summary>Whether the browser behind the control has been created (never, here).</summary>
         public bool IsBrowserInitialized { get; private set; }
 
         /// <summary>Settings of the browser; null until set.</summary>
         public IBrowserSettings BrowserSettings { get; set; }
-
-        /// <summary>The objects bound into page scripts.</summary>
-        public IJavascriptObjectRepository JavascriptObjectRepository { get; }
 
         /// <summary>Handles navigation and request events.</summary>
         public IRequestHandler RequestHandler { get; set; }
@@ -59,29 +49,12 @@ namespace CefSharp.WinForms
             return browserHost;
         }
 
-        /// <summary>Navigates to <paramref name="url"/> (only the address changes: nothing renders).</summary>
-        public void Load(string url)
-        {
-            Address = url;
-        }
-
-        /// <summary>Loads <paramref name="html"/> as if it came from <paramref name="url"/> (only the address changes).</summary>
+        /// <summary>Loads <paramref name="html"/> as if it came from <paramref name="url"/>; nothing renders.</summary>
         public void LoadHtml(string html, string url)
         {
             if (html == null)
             {
                 throw new ArgumentNullException(nameof(html));
-            }
-
-            Address = url;
-        }
-
-        /// <summary>Runs a script in the main frame; with no page loaded, nothing runs it.</summary>
-        public void ExecuteScriptAsync(string script)
-        {
-            if (script == null)
-            {
-                throw new ArgumentNullException(nameof(script));
             }
         }
 

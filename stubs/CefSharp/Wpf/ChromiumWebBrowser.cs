@@ -9,7 +9,7 @@ namespace CefSharp.Wpf
     /// <summary>
     /// The WPF browser control. It keeps its address (bindable), handlers and script objects; no
     /// browser is created, so it never becomes initialized and raises no load events. Derived
-    /// controls can override <see cref="OnAddressChanged"/> and <see cref="Dispose(bool)"/>.
+    /// controls can override <see cref="Dispose(bool)"/>.
     /// </summary>
     public class ChromiumWebBrowser : Control, IWebBrowser
     {
@@ -18,7 +18,7 @@ namespace CefSharp.Wpf
             nameof(Address),
             typeof(string),
             typeof(ChromiumWebBrowser),
-            new FrameworkPropertyMetadata(null, OnAddressPropertyChanged));
+            new FrameworkPropertyMetadata(null));
 
         private bool disposed;
 
@@ -59,9 +59,6 @@ namespace CefSharp.Wpf
         /// <summary>Whether the browser behind the control has been created (never, here).</summary>
         public bool IsBrowserInitialized { get; private set; }
 
-        /// <summary>Settings of the browser; null until set.</summary>
-        public IBrowserSettings BrowserSettings { get; set; }
-
         /// <summary>The objects bound into page scripts.</summary>
         public IJavascriptObjectRepository JavascriptObjectRepository { get; }
 
@@ -74,12 +71,6 @@ namespace CefSharp.Wpf
         /// <summary>Handles the context menu.</summary>
         public IContextMenuHandler MenuHandler { get; set; }
 
-        /// <summary>Navigates to <paramref name="url"/>, keeping any binding on <see cref="AddressProperty"/>.</summary>
-        public void Load(string url)
-        {
-            SetCurrentValue(AddressProperty, url);
-        }
-
         /// <summary>Loads <paramref name="html"/> as a data URL.</summary>
         public void LoadHtml(string html)
         {
@@ -88,18 +79,7 @@ namespace CefSharp.Wpf
                 throw new ArgumentNullException(nameof(html));
             }
 
-            Load("data:text/html;base64," + Convert.ToBase64String(Encoding.UTF8.GetBytes(html)));
-        }
-
-        /// <summary>Loads <paramref name="html"/> as if it came from <paramref name="url"/> (only the address changes: nothing renders).</summary>
-        public void LoadHtml(string html, string url)
-        {
-            if (html == null)
-            {
-                throw new ArgumentNullException(nameof(html));
-            }
-
-            Load(url);
+            SetCurrentValue(AddressProperty, "data:text/html;base64," + Convert.ToBase64String(Encoding.UTF8.GetBytes(html)));
         }
 
         /// <summary>Runs a script in the main frame; with no page loaded, nothing runs it.</summary>
@@ -138,16 +118,6 @@ namespace CefSharp.Wpf
                 LifeSpanHandler = null;
                 MenuHandler = null;
             }
-        }
-
-        /// <summary>Called when <see cref="Address"/> changes; a browser would navigate here, nothing renders in this one.</summary>
-        protected virtual void OnAddressChanged(string oldValue, string newValue)
-        {
-        }
-
-        private static void OnAddressPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            ((ChromiumWebBrowser)d).OnAddressChanged((string)e.OldValue, (string)e.NewValue);
         }
     }
 }
