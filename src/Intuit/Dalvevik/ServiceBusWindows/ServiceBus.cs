@@ -42,7 +42,7 @@ namespace Intuit.Dalvevik.ServiceBusWindows
                 case ServiceConstants.END_POINTS.FuegoService:
                     return FuegoService.Get(header);
                 case ServiceConstants.END_POINTS.RegistrationService:
-                    return RegistrationService.Post(header);
+                    return RegistrationService.Post(header, options);
                 default:
                     throw new ArgumentException("Unknown service bus endpoint - " + endpoint);
             }

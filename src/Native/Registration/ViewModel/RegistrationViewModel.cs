@@ -5,17 +5,18 @@ namespace Intuit.Dalvevik.Ttd.Views.Native.Registration.ViewModel
     using System.Threading.Tasks;
     using System.Windows.Input;
     using Intuit.Dalvevik.ServiceBusWindows;
-    using Intuit.Dalvevik.Ttd.Models.Net;
+    using Intuit.Dalvevik.Ttd.Models.RegistrationModel;
     using Intuit.Dalvevik.Ttd.Platform.Services;
     using Intuit.Dalvevik.Ttd.Platform.Services.Util;
+    using Intuit.Dalvevik.Ttd.Services.Models;
     using Intuit.Dalvevik.Ttd.Views.EventManagerBase.Mediator;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
 
     /// <summary>
     /// View model of the native registration dialog: the entries, the survey and the progress
-    /// state; it sends the form to the registration server, with the field names the web
-    /// registration page sends.
+    /// state; it sends the form to the registration server through the registration service, with
+    /// the field names the web registration page sends.
     /// </summary>
     public class RegistrationViewModel : ViewModelBase
     {
@@ -133,8 +134,8 @@ namespace Intuit.Dalvevik.Ttd.Views.Native.Registration.ViewModel
         #region Methods
 
         /// <summary>
-        /// Posts the form through the service bus; a refusal or a missing reply is logged and gives
-        /// false. Progress is shown around the call and RegistrationCompleted tells the outcome.
+        /// Posts the form to the registration service through the service bus; a refusal or a
+        /// missing reply is logged and gives false. Progress is shown around the call and RegistrationCompleted tells the outcome.
         /// </summary>
         public bool Submit()
         {
@@ -162,30 +163,20 @@ namespace Intuit.Dalvevik.Ttd.Views.Native.Registration.ViewModel
                     { "ProdType", EnvironmentData.GetValue("PRODTYPE") },
                     { "Survey", new JObject { { "Id", Surveys.RetailSurveyPersonal.Id }, { "Answers", JObject.FromObject(SurveyAnswers) } } }
                 };
-                JObject header = new JObject { { "Content-Type", "application/json" }, { "intuit_tid", tid } };
-                JObject options = new JObject { { "endpoint", registrationUrl }, { "timeout", string.Empty } };
-
-                string reply = ServiceBus.SyncPost(ServiceConstants.END_POINTS.HttpService.ToString(), header.ToString(),
-                    options.ToString(), new JObject { { "Body", form.ToString() } }.ToString());
-                if (string.IsNullOrWhiteSpace(reply))
+                string reply = ServiceBus.SyncPost(ServiceConstants.END_POINTS.RegistrationService.ToString(), form.ToString(),
+                    new JObject { { "endpoint", registrationUrl } }.ToString(), string.Empty);
+                ResponseModel response = JsonConvert.DeserializeObject<ResponseModel>(reply);
+                if (response.Status == ResponseModel.ResponseCode.Success)
                 {
-                    Log.Error(TAG, "No reply from the registration server tid=" + tid);
+                    RegistrationResponse output = JsonConvert.DeserializeObject<RegistrationResponse>(response.Content.Details);
+                    RegistrationId = output.RegistrationId;
+                    CustomerNumber = output.CustomerNumber;
+                    registered = !string.IsNullOrEmpty(RegistrationId);
+                    Log.Info(TAG, "Registered as " + RegistrationId + " tid=" + tid);
                 }
                 else
                 {
-                    ServiceBusResponse response = JsonConvert.DeserializeObject<ServiceBusResponse>(reply);
-                    JObject body = JObject.Parse(response.Content.Body.body);
-                    if (response.Status == 200)
-                    {
-                        RegistrationId = (string)body["RegistrationId"];
-                        CustomerNumber = (string)body["CustomerNumber"];
-                        registered = !string.IsNullOrEmpty(RegistrationId);
-                        Log.Info(TAG, "Registered as " + RegistrationId + " tid=" + tid);
-                    }
-                    else
-                    {
-                        Log.Error(TAG, "Registration refused (" + response.Status + "): " + body["message"] + " tid=" + tid);
-                    }
+                    Log.Error(TAG, "Registration refused (" + response.Status + "): " + response.Message + " tid=" + tid);
                 }
             }
             catch (Exception ex)

@@ -9,8 +9,8 @@ using Newtonsoft.Json.Linq;
 namespace Intuit.Dalvevik.Ttd.Platform.Services
 {
     /// <summary>
-    /// Sends the registration form to the registration server (Endpoint.Registration.URL) and
-    /// answers a ResponseModel with the server's reply as its details.
+    /// Sends the registration form to the registration server (the endpoint the caller names, else
+    /// Endpoint.Registration.URL) and answers a ResponseModel with the server's reply as its details.
     /// </summary>
     public static class RegistrationService
     {
@@ -18,10 +18,11 @@ namespace Intuit.Dalvevik.Ttd.Platform.Services
         private static readonly string RegistrationUrlKey = "Endpoint.Registration.URL";
 
         /// <summary>
-        /// form = the form as a JSON object, its Action "process" or "validate". A form without
+        /// form = the form as a JSON object, its Action "process" or "validate"; options = a JSON
+        /// object, its "endpoint" the server's address when the caller names one. A form without
         /// ProdFamily or ProdType is not sent.
         /// </summary>
-        public static string Post(string form)
+        public static string Post(string form, string options)
         {
             JObject formData = JObject.Parse(form);
             ResponseModel response;
@@ -35,7 +36,8 @@ namespace Intuit.Dalvevik.Ttd.Platform.Services
             }
             else
             {
-                response = Send(formData);
+                string endpoint = string.IsNullOrWhiteSpace(options) ? null : (string)JObject.Parse(options)["endpoint"];
+                response = Send(formData, endpoint ?? ConfigurationUtil.GetString(RegistrationUrlKey));
             }
             Log.Info(TAG, formData["Action"] + " answered " + response.Status);
             return JsonConvert.SerializeObject(response, new StringEnumConverter());
@@ -45,10 +47,10 @@ namespace Intuit.Dalvevik.Ttd.Platform.Services
         /// 200 is Success; the server's MissingInput and InvalidUserInput refusals keep their
         /// names; any other reply travels as its HTTP status, no reply as 503.
         /// </summary>
-        private static ResponseModel Send(JObject formData)
+        private static ResponseModel Send(JObject formData, string endpoint)
         {
             string reply = HttpService.Send("POST", new JObject { { "Content-Type", "application/json" } }.ToString(),
-                new JObject { { "endpoint", ConfigurationUtil.GetString(RegistrationUrlKey) }, { "timeout", "" } }.ToString(),
+                new JObject { { "endpoint", endpoint }, { "timeout", "" } }.ToString(),
                 new JObject { { "Body", formData.ToString() } }.ToString());
             if (string.IsNullOrEmpty(reply))
             {
