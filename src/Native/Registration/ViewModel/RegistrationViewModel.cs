@@ -135,13 +135,13 @@ namespace Intuit.Dalvevik.Ttd.Views.Native.Registration.ViewModel
 
         /// <summary>
         /// Posts the form to the registration service through the service bus; a refusal or a
-        /// missing reply is logged and gives false. Progress is shown around the call and RegistrationCompleted tells the outcome.
+        /// missing reply is logged and gives false. Progress is shown around the call and
+        /// RegistrationCompleted tells the outcome.
         /// </summary>
         public bool Submit()
         {
             ShowProgress?.Invoke();
             bool registered = false;
-            string tid = Guid.NewGuid().ToString();
             try
             {
                 JObject form = new JObject
@@ -172,16 +172,16 @@ namespace Intuit.Dalvevik.Ttd.Views.Native.Registration.ViewModel
                     RegistrationId = output.RegistrationId;
                     CustomerNumber = output.CustomerNumber;
                     registered = !string.IsNullOrEmpty(RegistrationId);
-                    Log.Info(TAG, "Registered as " + RegistrationId + " tid=" + tid);
+                    Log.Info(TAG, "Registered as " + RegistrationId);
                 }
                 else
                 {
-                    Log.Error(TAG, "Registration refused (" + response.Status + "): " + response.Message + " tid=" + tid);
+                    Log.Error(TAG, "Registration refused (" + response.Status + "): " + response.Message);
                 }
             }
             catch (Exception ex)
             {
-                Log.Error(TAG, "Error on registration submission tid=" + tid, ex);
+                Log.Error(TAG, "Error on registration submission", ex);
             }
 
             CloseProgress?.Invoke();
