@@ -2,7 +2,6 @@
 // sign-in stand-in issued, returns a new token id) and the entitled-products licence server, which
 // always refuses. Plain code; every reply is computed from the request.
 using System;
-using System.Collections.Generic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -15,8 +14,6 @@ namespace Servers
         public const string EntitledProductActivationsPath = "/v1/entitled-product-activations";
 
         private readonly SignInService signIn;
-        private readonly object gate = new object();
-        private readonly Dictionary<string, JToken> issuedTokens = new Dictionary<string, JToken>(StringComparer.Ordinal);
 
         public EntitlementServices(SignInService signIn)
         {
@@ -51,12 +48,7 @@ namespace Servers
                 return Errors(400, "INVALID_REQUEST", "payload must be a JSON object");
             }
 
-            var tokenId = Guid.NewGuid().ToString();
-            lock (gate)
-            {
-                issuedTokens[tokenId] = payload.DeepClone();
-            }
-            return Reply.Json(200, new JObject { { "tokenID", tokenId }, { "payload", payload } });
+            return Reply.Json(200, new JObject { { "tokenID", Guid.NewGuid().ToString() }, { "payload", payload } });
         }
 
         /// <summary>GET /v1/entitled-products and /v1/entitled-product-activations: the licence server never grants.</summary>
@@ -76,18 +68,12 @@ namespace Servers
             return Errors(403, "NOT_ENTITLED", message);
         }
 
-        /// <summary>Null when the request carries a live bearer token from the sign-in stand-in, else the 401 reply.</summary>
+        /// <summary>Null when the request carries a bearer token from the sign-in stand-in, else the 401 reply.</summary>
         private Reply CheckBearer(Request request)
         {
-            var authorization = request.Header("Authorization");
-            if (signIn.IsIssuedBearer(authorization))
-            {
-                return null;
-            }
-            var message = string.IsNullOrWhiteSpace(authorization)
-                ? "Authorization: Bearer <token> is required"
-                : "Bearer token was not issued by the sign-in service or has expired";
-            return Errors(401, "UNAUTHORIZED", message).With("WWW-Authenticate", "Bearer error=\"invalid_token\"");
+            return signIn.IsIssuedBearer(request.Header("Authorization"))
+                ? null
+                : Errors(401, "UNAUTHORIZED", "A bearer token issued by the sign-in service is required");
         }
 
         private static Reply Errors(int status, string code, string message)

@@ -163,12 +163,6 @@ namespace Servers
                 {
                     reply = Reply.Error(500, "InternalError", ex.GetType().Name + ": " + ex.Message);
                 }
-                // Echo the caller's trace id so both sides can be matched.
-                var tid = request.Header("intuit_tid");
-                if (!string.IsNullOrEmpty(tid))
-                {
-                    reply.With("intuit_tid", tid);
-                }
                 Write(context.Response, reply);
             }
             catch (Exception)
@@ -252,8 +246,7 @@ namespace Servers
         {
             if (!string.Equals(request.Method, method, StringComparison.OrdinalIgnoreCase))
             {
-                return Reply.Error(405, "MethodNotAllowed", request.Method + " is not allowed on " + request.Path + "; use " + method)
-                    .With("Allow", method);
+                return Reply.Error(405, "MethodNotAllowed", request.Method + " is not allowed on " + request.Path + "; use " + method);
             }
             return handler();
         }

@@ -21,8 +21,6 @@ namespace Servers
         private static readonly Regex UsPostal = new Regex(@"^[0-9]{5}(-[0-9]{4})?$");
 
         private readonly object gate = new object();
-        private int registrationCounter;
-        private readonly Dictionary<string, string> customerByEmail = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private readonly List<JObject> registrations = new List<JObject>();
 
         /// <summary>POST /registration with the form as a JSON object; Action "validate" or "process".</summary>
@@ -84,7 +82,7 @@ namespace Servers
             }
             postal = postal.ToUpperInvariant();
 
-            return action == "validate" ? Validate(form, postal) : Process(form, email, postal);
+            return action == "validate" ? Validate(form, postal) : Process(form, postal);
         }
 
         /// <summary>GET /registration/&lt;RegistrationId&gt;: the form as registered, with what was assigned.</summary>
@@ -115,51 +113,23 @@ namespace Servers
             });
         }
 
-        private Reply Process(JObject form, string email, string postal)
+        private Reply Process(JObject form, string postal)
         {
-            string registrationId;
-            string customerNumber;
-            var date = DateTime.UtcNow.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+            var stored = (JObject)form.DeepClone();
+            stored["POSTAL"] = postal;
+            stored["RegistrationDate"] = DateTime.UtcNow.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
             lock (gate)
             {
-                registrationCounter++;
-                registrationId = "REG-" + registrationCounter.ToString("D6", CultureInfo.InvariantCulture);
-                // One customer number per e-mail address: a returning registrant keeps theirs.
-                if (!customerByEmail.TryGetValue(email, out customerNumber))
-                {
-                    customerNumber = WithCheckDigit((4000000 + customerByEmail.Count + 1).ToString(CultureInfo.InvariantCulture));
-                    customerByEmail[email] = customerNumber;
-                }
-                var stored = (JObject)form.DeepClone();
-                stored["POSTAL"] = postal;
-                stored["RegistrationId"] = registrationId;
-                stored["RegistrationDate"] = date;
-                stored["CustomerNumber"] = customerNumber;
                 registrations.Add(stored);
+                stored["RegistrationId"] = "REG-" + registrations.Count.ToString("D6", CultureInfo.InvariantCulture);
+                stored["CustomerNumber"] = (40000000 + registrations.Count).ToString(CultureInfo.InvariantCulture);
             }
             return Reply.Json(200, new JObject
             {
-                { "RegistrationId", registrationId },
-                { "RegistrationDate", date },
-                { "CustomerNumber", customerNumber },
+                { "RegistrationId", stored["RegistrationId"] },
+                { "RegistrationDate", stored["RegistrationDate"] },
+                { "CustomerNumber", stored["CustomerNumber"] },
             });
-        }
-
-        /// <summary>The digits followed by their Luhn check digit.</summary>
-        private static string WithCheckDigit(string digits)
-        {
-            var sum = 0;
-            for (var i = 0; i < digits.Length; i++)
-            {
-                var d = digits[digits.Length - 1 - i] - '0';
-                if (i % 2 == 0)
-                {
-                    d *= 2;
-                    if (d > 9) d -= 9;
-                }
-                sum += d;
-            }
-            return digits + ((10 - sum % 10) % 10).ToString(CultureInfo.InvariantCulture);
         }
 
         /// <summary>The form value as text; null when absent or JSON null.</summary>
