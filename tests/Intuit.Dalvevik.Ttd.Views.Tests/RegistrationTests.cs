@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using Intuit.Dalvevik.Ttd.Views.EventManagerBase;
 using Intuit.Dalvevik.Ttd.Views.Native.Registration.ViewModel;
 using Xunit;
 
@@ -47,6 +49,19 @@ namespace Intuit.Dalvevik.Ttd.Views.Tests
             Assert.True(completed);
             Assert.StartsWith("REG-", form.RegistrationId);
             Assert.False(Form("not-an-address").Submit());
+        }
+
+        [Fact]
+        public void TryAgainAsksTheControllerToGoBack()
+        {
+            // The key ApplicationController subscribes its back handler under.
+            const string NavigateBack = "Intuit.Dalvevik.Ttd.Views.EventManagerBase.Mediator.Events.Navigate.NavigateBack";
+            int heard = 0;
+            EventHandler handler = (s, e) => heard++;
+            EventManager.EventMediator.Subscribe(NavigateBack, handler);
+            new RegistrationFailureViewModel().TryAgainCommand.Execute(null);
+            EventManager.EventMediator.Unsubscribe(NavigateBack, handler);
+            Assert.Equal(1, heard);
         }
     }
 }

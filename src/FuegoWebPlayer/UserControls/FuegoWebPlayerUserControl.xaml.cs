@@ -34,6 +34,7 @@ namespace Intuit.Dalvevik.Ttd.Views.FuegoWebPlayer.UserControls
             CEFStartUp.GetInstance().SetCommonContextMenu(browser);
             customObject = new CefCustomObject(this);
             browser.JavascriptObjectRepository.Register(BridgeObjectName, customObject, true);
+            browser.LoadError += OnLoadError;
             EventManager.EventMediator.Subscribe(Mediator.Events.FuegoPlayer.FuegoPlayerLoaded, PlayerLoadedHandler);
             BrowserHost.Content = browser;
         }
@@ -97,8 +98,18 @@ namespace Intuit.Dalvevik.Ttd.Views.FuegoWebPlayer.UserControls
             }));
         }
 
+        /// <summary>
+        /// The player page failed to load: the flow goes to its error screen.
+        /// </summary>
+        private void OnLoadError(object sender, LoadErrorEventArgs e)
+        {
+            Log.Error(TAG, "Player page failed to load: " + e.ErrorText);
+            EventManager.EventMediator.Publish(Mediator.Events.Navigate.NavigateError, this, EventArgs.Empty);
+        }
+
         public void Dispose()
         {
+            browser.LoadError -= OnLoadError;
             EventManager.EventMediator.Unsubscribe(Mediator.Events.FuegoPlayer.FuegoPlayerLoaded, PlayerLoadedHandler);
             automationHelper = null;
             browser.Dispose();

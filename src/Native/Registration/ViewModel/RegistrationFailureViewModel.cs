@@ -1,4 +1,7 @@
+using System.Windows.Input;
+using Intuit.Dalvevik.Ttd.Views.EventManagerBase.Mediator;
 using Intuit.Dalvevik.Ttd.Views.Native.Dialogs;
+using EventManager = Intuit.Dalvevik.Ttd.Views.EventManagerBase.EventManager;
 
 namespace Intuit.Dalvevik.Ttd.Views.Native.Registration.ViewModel
 {
@@ -7,6 +10,8 @@ namespace Intuit.Dalvevik.Ttd.Views.Native.Registration.ViewModel
     /// </summary>
     public class RegistrationFailureViewModel : ViewModelBase
     {
+        private RelayCommand tryAgainCommand;
+
         public string Message
         {
             get
@@ -20,6 +25,21 @@ namespace Intuit.Dalvevik.Ttd.Views.Native.Registration.ViewModel
             get
             {
                 return LocaleManagerProp.GetString(LocaleKeyDefinitions.RegistrationTryAgain);
+            }
+        }
+
+        /// <summary>
+        /// Asks the flow to go back to the registration topic.
+        /// </summary>
+        public ICommand TryAgainCommand
+        {
+            get
+            {
+                if (tryAgainCommand == null)
+                {
+                    tryAgainCommand = new RelayCommand(() => EventManager.EventMediator.Publish(Mediator.Events.Navigate.NavigateBack, this, System.EventArgs.Empty));
+                }
+                return tryAgainCommand;
             }
         }
     }
