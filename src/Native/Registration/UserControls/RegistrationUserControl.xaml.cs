@@ -117,18 +117,22 @@ namespace Intuit.Dalvevik.Ttd.Views.Native.Registration.UserControls
                 this.Dispatcher.Invoke(
                     () =>
                     {
-                        if (null != ParentWindow && ParentWindow.IsVisible)
-                        {
-                            ParentWindow.Close();
-                        }
-
-                        // Looked up again after Close; setting DialogResult is what ends a
-                        // ShowDialog call, and it assumes the control is still attached to a
+                        // Setting DialogResult while the dialog is open is what closes it and ends
+                        // its ShowDialog call with true; it assumes the control is attached to a
                         // window.
                         Window parentWindow = Window.GetWindow(this);
                         parentWindow.DialogResult = true;
                     });
             }
+        }
+
+        /// <summary>
+        /// The answer chosen for a survey question is kept under the question's id.
+        /// </summary>
+        private void OnSurveyAnswerSelected(object sender, SelectionChangedEventArgs e)
+        {
+            ComboBox answers = (ComboBox)sender;
+            viewModel.SurveyAnswers[((Question)answers.DataContext).Id] = (string)answers.SelectedValue;
         }
 
         // Number - Only

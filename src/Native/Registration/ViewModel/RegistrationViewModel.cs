@@ -10,6 +10,7 @@ namespace Intuit.Dalvevik.Ttd.Views.Native.Registration.ViewModel
     using Intuit.Dalvevik.Ttd.Platform.Services.Util;
     using Intuit.Dalvevik.Ttd.Services.Models;
     using Intuit.Dalvevik.Ttd.Views.EventManagerBase.Mediator;
+    using Intuit.Dalvevik.Ttd.Views.Native.Dialogs;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
 
@@ -126,6 +127,90 @@ namespace Intuit.Dalvevik.Ttd.Views.Native.Registration.ViewModel
                     cancelCommand = new RelayCommand(() => CloseDialog?.Invoke());
                 }
                 return cancelCommand;
+            }
+        }
+
+        #endregion
+
+        #region Texts
+
+        public string RegistrationFirstName
+        {
+            get
+            {
+                return LocaleManagerProp.GetString(LocaleKeyDefinitions.RegistrationFirstName);
+            }
+        }
+
+        public string RegistrationLastName
+        {
+            get
+            {
+                return LocaleManagerProp.GetString(LocaleKeyDefinitions.RegistrationLastName);
+            }
+        }
+
+        public string RegistrationAddress
+        {
+            get
+            {
+                return LocaleManagerProp.GetString(LocaleKeyDefinitions.RegistrationAddress);
+            }
+        }
+
+        public string RegistrationCity
+        {
+            get
+            {
+                return LocaleManagerProp.GetString(LocaleKeyDefinitions.RegistrationCity);
+            }
+        }
+
+        public string RegistrationProvince
+        {
+            get
+            {
+                return LocaleManagerProp.GetString(LocaleKeyDefinitions.RegistrationProvince);
+            }
+        }
+
+        public string RegistrationCountry
+        {
+            get
+            {
+                return LocaleManagerProp.GetString(LocaleKeyDefinitions.RegistrationCountry);
+            }
+        }
+
+        public string RegistrationPostalCode
+        {
+            get
+            {
+                return LocaleManagerProp.GetString(LocaleKeyDefinitions.RegistrationPostalCode);
+            }
+        }
+
+        public string RegistrationPhone
+        {
+            get
+            {
+                return LocaleManagerProp.GetString(LocaleKeyDefinitions.RegistrationPhone);
+            }
+        }
+
+        public string RegistrationEmail
+        {
+            get
+            {
+                return LocaleManagerProp.GetString(LocaleKeyDefinitions.RegistrationEmail);
+            }
+        }
+
+        public string RegistrationContinue
+        {
+            get
+            {
+                return LocaleManagerProp.GetString(LocaleKeyDefinitions.RegistrationContinue);
             }
         }
 
