@@ -732,10 +732,28 @@ namespace Intuit.Dalvevik.Ttd.Views.CEFCustomization
         /// <param name="isDownload">True if Request is for a download.</param>
         /// <param name="requestInitiator">The request initiator.</param>
         /// <param name="disableDefaultHandling">Out parameter.</param>
-        /// <returns>To allow the resource load to proceed without interference return IResourceHandler;Return NULL to continue.</returns>
+        /// <returns>A handler that asks this control's OnBeforeResourceLoad whether the resource may load.</returns>
         public IResourceRequestHandler GetResourceRequestHandler(IWebBrowser chromiumWebBrowser, IBrowser browser, IFrame frame, IRequest request, bool isNavigation, bool isDownload, string requestInitiator, ref bool disableDefaultHandling)
         {
-            return null;
+            return new ControlResourceRequestHandler(this);
+        }
+
+        /// <summary>
+        /// Hands the browser's per-request question to the control's OnBeforeResourceLoad.
+        /// </summary>
+        private class ControlResourceRequestHandler : CefSharp.Handler.ResourceRequestHandler
+        {
+            private readonly CefWinWebControl control;
+
+            public ControlResourceRequestHandler(CefWinWebControl control)
+            {
+                this.control = control;
+            }
+
+            protected override CefReturnValue OnBeforeResourceLoad(IWebBrowser chromiumWebBrowser, IBrowser browser, IFrame frame, IRequest request, IRequestCallback callback)
+            {
+                return control.OnBeforeResourceLoad(chromiumWebBrowser, browser, frame, request, callback);
+            }
         }
 
         /// <summary>

@@ -161,9 +161,11 @@ namespace CefSharp
     {
     }
 
-    /// <summary>Per-request handler (marker).</summary>
+    /// <summary>Per-request handler, which the browser asks before it loads a resource.</summary>
     public interface IResourceRequestHandler
     {
+        /// <summary>Whether the resource may load: Continue, or Cancel to drop it.</summary>
+        CefReturnValue OnBeforeResourceLoad(IWebBrowser chromiumWebBrowser, IBrowser browser, IFrame frame, IRequest request, IRequestCallback callback);
     }
 
     /// <summary>Features asked for by a pop-up (marker).</summary>
