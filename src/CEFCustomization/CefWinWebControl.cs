@@ -31,7 +31,7 @@ namespace Intuit.Dalvevik.Ttd.Views.CEFCustomization
         /// <summary>
         /// My URL allow-list
         /// </summary>
-        private static readonly IList<string> myUrlAllowList = new List<string>();
+        private readonly IList<string> myUrlAllowList = new List<string>();
 
         /// <summary>
         /// The interception enabled
@@ -51,7 +51,7 @@ namespace Intuit.Dalvevik.Ttd.Views.CEFCustomization
         /// <summary>
         /// Whether the current navigation is blocked
         /// </summary>
-        private static bool blocked;
+        private bool blocked;
 
         /// <summary>
         /// The handlers for browser callbacks
@@ -263,6 +263,7 @@ namespace Intuit.Dalvevik.Ttd.Views.CEFCustomization
             if (disposing)
             {
                 UnregisterEvents();
+                managedCefBrowserAdapter?.Dispose();
             }
 
             base.Dispose(disposing);
@@ -373,13 +374,19 @@ namespace Intuit.Dalvevik.Ttd.Views.CEFCustomization
         public virtual bool OnBeforeBrowse(IWebBrowser browserControl, IBrowser browser, IFrame frame, IRequest request, bool userGesture, bool isRedirect)
         {
             // Load the html that contains the HTML Form from application resource file.
-            if (request.Url.Contains("asset://"))
+            if (request.Url.StartsWith("asset://"))
             {
                 string htmlStream = string.Empty;
                 Assembly assembly = Assembly.GetEntryAssembly();
                 string replacedRequest = request.Url.Replace("asset://", "");
                 using (Stream stream = assembly.GetManifestResourceStream(replacedRequest))
                 {
+                    // No such page in the program: the navigation is cancelled.
+                    if (stream == null)
+                    {
+                        return true;
+                    }
+
                     using (StreamReader reader = new StreamReader(stream))
                     {
                         htmlStream = reader.ReadToEnd();
@@ -400,12 +407,15 @@ namespace Intuit.Dalvevik.Ttd.Views.CEFCustomization
             }
             else
             {
-                url = uri.GetLeftPart(UriPartial.Authority).ToString().Replace(uri.GetLeftPart(UriPartial.Scheme), "");
+                url = uri.Host;
             }
 
+            //// A host is allowed if it is an allowed domain or a subdomain of one; a file if it lies under an allowed folder
             foreach (string urlAllowed in myUrlAllowList)
             {
-                if (Uri.UnescapeDataString(url).Contains(Uri.UnescapeDataString(urlAllowed)))
+                string allowed = Uri.UnescapeDataString(urlAllowed);
+                string target = Uri.UnescapeDataString(url);
+                if (target == allowed || target.EndsWith("." + allowed, StringComparison.Ordinal) || (uri.IsFile && target.StartsWith(allowed, StringComparison.Ordinal)))
                 {
                     blocked = false;
                     break;
@@ -659,7 +669,7 @@ namespace Intuit.Dalvevik.Ttd.Views.CEFCustomization
 
                     foreach (KeyValuePair<string, string> kvp in ExtraHeaders)
                     {
-                        headers[kvp.Key.Trim()] += kvp.Value.Trim();
+                        headers.Add(kvp.Key.Trim(), kvp.Value.Trim());
                     }
 
                     request.Headers = headers;
@@ -673,6 +683,8 @@ namespace Intuit.Dalvevik.Ttd.Views.CEFCustomization
             catch (Exception ex)
             {
                 Log.Error(TAG, "The CEF request interception caused exception -  " + ex, null);
+                interceptionEnabled = false;
+                return false;
             }
 
             return true;
@@ -732,14 +744,14 @@ namespace Intuit.Dalvevik.Ttd.Views.CEFCustomization
         /// <param name="isDownload">True if Request is for a download.</param>
         /// <param name="requestInitiator">The request initiator.</param>
         /// <param name="disableDefaultHandling">Out parameter.</param>
-        /// <returns>A handler that asks this control's OnBeforeResourceLoad whether the resource may load.</returns>
+        /// <returns>A handler that asks this control's OnBeforeResourceLoad whether the resource may load, and its OnResourceResponse whether to redirect or retry it.</returns>
         public IResourceRequestHandler GetResourceRequestHandler(IWebBrowser chromiumWebBrowser, IBrowser browser, IFrame frame, IRequest request, bool isNavigation, bool isDownload, string requestInitiator, ref bool disableDefaultHandling)
         {
             return new ControlResourceRequestHandler(this);
         }
 
         /// <summary>
-        /// Hands the browser's per-request question to the control's OnBeforeResourceLoad.
+        /// Hands the browser's per-request questions to the control's OnBeforeResourceLoad and OnResourceResponse.
         /// </summary>
         private class ControlResourceRequestHandler : CefSharp.Handler.ResourceRequestHandler
         {
@@ -753,6 +765,11 @@ namespace Intuit.Dalvevik.Ttd.Views.CEFCustomization
             protected override CefReturnValue OnBeforeResourceLoad(IWebBrowser chromiumWebBrowser, IBrowser browser, IFrame frame, IRequest request, IRequestCallback callback)
             {
                 return control.OnBeforeResourceLoad(chromiumWebBrowser, browser, frame, request, callback);
+            }
+
+            protected override bool OnResourceResponse(IWebBrowser chromiumWebBrowser, IBrowser browser, IFrame frame, IRequest request, IResponse response)
+            {
+                return control.OnResourceResponse(chromiumWebBrowser, browser, frame, request, response);
             }
         }
 

@@ -80,9 +80,10 @@ namespace Intuit.Dalvevik.Ttd.Views.CustomControls
                 TextRange txtRange = new TextRange(inFlowDocument.ContentStart, inFlowDocument.ContentEnd);
 
                 // Load the text
-                FileStream fs = new FileStream(inFilename, FileMode.Open, FileAccess.Read, FileShare.Read);
-                txtRange.Load(fs, DataFormats.Rtf);
-                fs.Close();
+                using (FileStream fs = new FileStream(inFilename, FileMode.Open, FileAccess.Read, FileShare.Read))
+                {
+                    txtRange.Load(fs, DataFormats.Rtf);
+                }
             }
         }
 

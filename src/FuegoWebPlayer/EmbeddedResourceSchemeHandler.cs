@@ -80,9 +80,8 @@ namespace Intuit.Dalvevik.Ttd.Views.FuegoWebPlayer
             
 
 
-            // not found
-            requestCompletedCallback.Continue();
-            return CefReturnValue.ContinueAsync;
+            // not found: the request is cancelled, so the browser reports an error
+            return CefReturnValue.Cancel;
         }
 
         /// <summary>

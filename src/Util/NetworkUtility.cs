@@ -150,9 +150,10 @@ namespace Intuit.Dalvevik.Ttd.Views.Util
             finally
             {
                 // The response is opened on a pool thread but always closed here, including when
-                // an error was logged.
+                // an error was logged; so is the wait handle.
                 if (state != null && state.response != null)
                     state.response.Close();
+                state.allDone.Close();
             }
 
             return isConnected;
@@ -219,8 +220,8 @@ namespace Intuit.Dalvevik.Ttd.Views.Util
             try
             {
                 // Only the exception matters; any response, even an HTTP error status, shows the
-                // name resolved. The response is never read.
-                WebRequest.Create(String.Format("https://{0}", domainName)).GetResponse();
+                // name resolved. The response is never read, only closed.
+                WebRequest.Create(String.Format("https://{0}", domainName)).GetResponse().Close();
             }
             catch (Exception ex)
             {
@@ -240,15 +241,15 @@ namespace Intuit.Dalvevik.Ttd.Views.Util
                         we.Status == WebExceptionStatus.ConnectFailure || we.Status == WebExceptionStatus.ReceiveFailure || 
                         we.Status == WebExceptionStatus.SendFailure))
                     {
-                        Log.Error(TAG, string.Format("The remote name({0}) resolution is failed. Error message: " +
-                                                     ex.Message, domainName), null);
+                        Log.Error(TAG, string.Format("The remote name({0}) resolution is failed. Error message: {1}",
+                                                     domainName, ex.Message), null);
                         return false;
                     }
                 }
                 else
                 {
                     // Exceptions that are not WebExceptions are logged but still return true.
-                    Log.Error(TAG, string.Format("Error on remote name({0}) resolve. Error message: " + ex.Message, domainName), null);
+                    Log.Error(TAG, string.Format("Error on remote name({0}) resolve. Error message: {1}", domainName, ex.Message), null);
                 }
             }
 
@@ -361,9 +362,9 @@ namespace Intuit.Dalvevik.Ttd.Views.Util
             var url_beforeRedirect = GetURLFromRedirects(Entitled_Token_URL);
             if (string.IsNullOrEmpty(url_beforeRedirect))
             {
-                // Throws when ICPEnvironment has no value; that exception is outside the try and
-                // reaches the caller.
-                if (EnvironmentData.GetValue("ICPEnvironment").Equals("PreProd", StringComparison.OrdinalIgnoreCase))
+                // Only "PreProd", in any letter case, picks the e2e host; any other value or none
+                // picks production.
+                if (string.Equals(EnvironmentData.GetValue("ICPEnvironment"), "PreProd", StringComparison.OrdinalIgnoreCase))
                 {
                     url_beforeRedirect = "https://entitlement-e2e.api.example/v1/entitlement-tokens";
                 }

@@ -12,9 +12,14 @@ namespace CefSharp
     }
 
     /// <summary>Joins a browser control to the engine. No browser process is started here.</summary>
-    public class ManagedCefBrowserAdapter
+    public class ManagedCefBrowserAdapter : System.IDisposable
     {
         public ManagedCefBrowserAdapter(IWebBrowser webBrowser, bool offScreenRendering)
+        {
+        }
+
+        /// <summary>Releases the adapter (it holds nothing here).</summary>
+        public void Dispose()
         {
         }
     }

@@ -161,11 +161,14 @@ namespace CefSharp
     {
     }
 
-    /// <summary>Per-request handler, which the browser asks before it loads a resource.</summary>
+    /// <summary>Per-request handler, which the browser asks before it loads a resource and when its response arrives.</summary>
     public interface IResourceRequestHandler
     {
         /// <summary>Whether the resource may load: Continue, or Cancel to drop it.</summary>
         CefReturnValue OnBeforeResourceLoad(IWebBrowser chromiumWebBrowser, IBrowser browser, IFrame frame, IRequest request, IRequestCallback callback);
+
+        /// <summary>A response arrived; true to redirect or retry the request as changed.</summary>
+        bool OnResourceResponse(IWebBrowser chromiumWebBrowser, IBrowser browser, IFrame frame, IRequest request, IResponse response);
     }
 
     /// <summary>Features asked for by a pop-up (marker).</summary>

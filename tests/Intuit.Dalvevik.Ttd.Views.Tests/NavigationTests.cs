@@ -49,6 +49,8 @@ namespace Intuit.Dalvevik.Ttd.Views.Tests
             Assert.Equal("Next registration Registration", Navigate(FlowAction.Next));
             Assert.Equal("Next registrationSuccess " + Screens + "RegistrationSuccessUserControl", Navigate(FlowAction.Next));
             Assert.Equal("Back registration Registration", Navigate(FlowAction.Back));
+            InterviewFlowHandler.Instance.FetchTopic(); // fetching the stored topic again replaces it
+            Assert.Equal("Registration", (string)InterviewFlowHandler.Instance.GetTopicDetails()["topicName"]);
             Assert.Equal("Last registrationFailure " + Screens + "RegistrationFailureUserControl", Navigate(FlowAction.Last));
             Assert.Equal("Back registration Registration", Navigate(FlowAction.Back));
             Assert.Equal("Error registrationFailure " + Screens + "RegistrationFailureUserControl", Navigate(FlowAction.Error));

@@ -150,9 +150,11 @@ namespace Intuit.Dalvevik.Ttd.Views.NativeUtils.ProgressDailog
 
         private void CloseProgressDialogHandler(object sender, EventArgs e)
         {
-            // Runs even when no dialog is open; TerminateProgress then does nothing.
+            // Runs even when no dialog is open; TerminateProgress then does nothing. It is queued on
+            // the UI thread below the start's work and the dialog's ShowDialog, so it closes the
+            // dialog that a start published just before it opens.
             viewModel.StatusMessage = string.Empty;
-            TerminateProgress();
+            Application.Current?.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(TerminateProgress));
         }
 
         private void ClearProgress()

@@ -320,8 +320,9 @@ namespace Intuit.Dalvevik.Ttd.Views.Native.Dialogs.UserControls
                 if (disposing)
                 {
                     // A control built with the parameterless constructor has no browser. Its null
-                    // content makes the unregister return early.
+                    // content makes the unregister return early and leaves nothing to dispose.
                     UnregisterWebBrowserEvents((CefWebControl)cefPlaceHolder.Content);
+                    ((CefWebControl)cefPlaceHolder.Content)?.Dispose();
                 }
             }
         }

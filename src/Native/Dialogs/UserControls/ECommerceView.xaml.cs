@@ -425,6 +425,7 @@ namespace Intuit.Dalvevik.Ttd.Views.Native.Dialogs.UserControls
                 if (disposing)
                 {
                     this.UnregisterWebBrowserEvents((CefWebControl)this.cefPlaceHolder.Content);
+                    ((CefWebControl)this.cefPlaceHolder.Content)?.Dispose();
                 }
             }
         }

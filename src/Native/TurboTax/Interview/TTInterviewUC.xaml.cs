@@ -244,12 +244,8 @@ namespace Intuit.Dalvevik.Ttd.Views.Native.TurboTax.Interview
             {
                 if (disposing)
                 {
-                    // Cef.Shutdown is process-wide, so disposing this control shuts down CEF for
-                    // every other browser too.
-                    if (Cef.IsInitialized)
-                    {
-                        Cef.Shutdown();
-                    }
+                    // Only this control's browser goes: the engine is process-wide and serves the
+                    // other browsers until the application shuts it down.
                     browser.Dispose();
                 }
 

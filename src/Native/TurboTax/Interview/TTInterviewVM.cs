@@ -14,8 +14,8 @@ namespace Intuit.Dalvevik.Ttd.Views.Native.TurboTax.Interview
         private string applicationSKU;
 
         /// <summary>
-        /// The setter raises the callback before storing the value, so the event args carry the
-        /// previous mode, not the new one.
+        /// The setter stores the value before raising the callback, so the event args carry the
+        /// new mode.
         /// </summary>
         public bool IsFormsMode
         {
@@ -25,14 +25,14 @@ namespace Intuit.Dalvevik.Ttd.Views.Native.TurboTax.Interview
             }
             set
             {
-                this.showFormsMode();
                 isFormsMode = value;
+                this.showFormsMode();
             }
         }
 
         /// <summary>
-        /// Reads the field before the property setter updates it, so the value passed out is the
-        /// mode being left.
+        /// Reads the field after the property setter updates it, so the value passed out is the
+        /// mode being entered.
         /// </summary>
         private void showFormsMode()
         {
@@ -88,8 +88,8 @@ namespace Intuit.Dalvevik.Ttd.Views.Native.TurboTax.Interview
 
         private void formsModeActionCommandClick()
         {
-            // Each call flips the mode, and the callback it raises reports the mode that was
-            // current before the flip.
+            // Each call flips the mode, and the callback it raises reports the mode after the
+            // flip.
             this.IsFormsMode = !this.IsFormsMode;
         }
 

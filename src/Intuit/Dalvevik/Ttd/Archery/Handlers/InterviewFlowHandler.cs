@@ -151,9 +151,8 @@ namespace Intuit.Dalvevik.Ttd.Archery.Handlers
 
                     if (responseObject[STATUS_KEY] == "200")
                     {
-                        // JObject.Add throws when the key already exists, so fetching the same
-                        // topic twice fails.
-                        fuegoData.Add(topicName, JsonConvert.DeserializeObject(responseObject[CONTENT_KEY][DETAILS_KEY].ToString()));
+                        // Fetching a topic again replaces the one stored under its name.
+                        fuegoData[topicName] = JsonConvert.DeserializeObject(responseObject[CONTENT_KEY][DETAILS_KEY].ToString());
                     }
                 }
             }
