@@ -133,7 +133,7 @@ namespace Intuit.Dalvevik.Ttd.Views.CEFCustomization
         {
             SetBrowserAllowList();
             InitializeFieldsAndCefIfRequired();
-            AttachPlugins();
+            AttachHandlers();
             IsBrowserInitializedChanged += CefWinWebControl_Initialized;
             LoadError += CefWinWebControl_LoadError;
             LoadingStateChanged += this.CefWinWebControl_LoadingStateChanged;
@@ -292,9 +292,9 @@ namespace Intuit.Dalvevik.Ttd.Views.CEFCustomization
         }
 
         /// <summary>
-        /// Attach plugins on control properties
+        /// Attach handlers on control properties
         /// </summary>
-        private void AttachPlugins()
+        private void AttachHandlers()
         {
             this.RequestHandler = this;
             this.MenuHandler = this;
@@ -376,10 +376,10 @@ namespace Intuit.Dalvevik.Ttd.Views.CEFCustomization
             // Load the html that contains the HTML Form from application resource file.
             if (request.Url.StartsWith("asset://"))
             {
-                string htmlStream = string.Empty;
+                string html = string.Empty;
                 Assembly assembly = Assembly.GetEntryAssembly();
-                string replacedRequest = request.Url.Replace("asset://", "");
-                using (Stream stream = assembly.GetManifestResourceStream(replacedRequest))
+                string resourceName = request.Url.Replace("asset://", "");
+                using (Stream stream = assembly.GetManifestResourceStream(resourceName))
                 {
                     // No such page in the program: the navigation is cancelled.
                     if (stream == null)
@@ -389,18 +389,18 @@ namespace Intuit.Dalvevik.Ttd.Views.CEFCustomization
 
                     using (StreamReader reader = new StreamReader(stream))
                     {
-                        htmlStream = reader.ReadToEnd();
+                        html = reader.ReadToEnd();
                     }
                 }
 
-                this.LoadHtml(htmlStream, request.Url);
+                this.LoadHtml(html, request.Url);
 
                 return false;
             }
 
             blocked = true;
             string url = string.Empty;
-            var uri = new Uri(request.Url.ToString());
+            var uri = new Uri(request.Url);
             if (uri.GetLeftPart(UriPartial.Scheme) == "file://")
             {
                 url = uri.ToString();
@@ -465,19 +465,19 @@ namespace Intuit.Dalvevik.Ttd.Views.CEFCustomization
         /// </returns>
         public virtual CefReturnValue OnBeforeResourceLoad(IWebBrowser browserControl,IBrowser browser,IFrame frame,IRequest request,IRequestCallback callback)
         {
-            var authState = false;
+            var cancelLoad = false;
 
-            Action<bool> setEvidenceAuthResult = result =>
+            Action<bool> setCancelLoad = result =>
             {
-                authState = result;
+                cancelLoad = result;
             };
 
             if (myHandlers != null)
             {
-                myHandlers.OnBeforeResourceLoad(request, setEvidenceAuthResult);
+                myHandlers.OnBeforeResourceLoad(request, setCancelLoad);
             }
 
-            if (authState)
+            if (cancelLoad)
             {
                 return CefReturnValue.Cancel;
             }

@@ -61,7 +61,7 @@ namespace Intuit.Dalvevik.Ttd.Views.FuegoWebPlayer
             if (window != null)
             {
                 IntPtr handle = window.Handle;
-                System.Windows.Forms.Screen screen = System.Windows.Forms.Screen.FromHandle(window.Handle);
+                System.Windows.Forms.Screen screen = System.Windows.Forms.Screen.FromHandle(handle);
 
                 screenResolution = screen.Bounds.Width + "x" + screen.Bounds.Height;
                 colorDepth = screen.BitsPerPixel.ToString();
@@ -208,7 +208,6 @@ namespace Intuit.Dalvevik.Ttd.Views.FuegoWebPlayer
 
             JObject formData = new JObject();
             JObject modelData = new JObject();
-            JObject contentData = new JObject();
 
             formData["Action"] = action;
 
@@ -308,16 +307,16 @@ namespace Intuit.Dalvevik.Ttd.Views.FuegoWebPlayer
             // This verbatim literal is a backslash followed by an apostrophe, and it wraps every
             // name|value pair. The result looks like
             // \'ScreenRes|1920x1080\',\'ColorDepth|32\',...,\'Archery|1\'.
-            string dblqt = @"\'";
+            string quote = @"\'";
             char comma = ',';
             // screenResolution and colorDepth are set only by InitializeDefaults. Until then they
             // format as empty values.
-            builder.AppendFormat("{0}{1}|{2}{3}", dblqt, "ScreenRes", screenResolution, dblqt);
-            builder.AppendFormat("{0}{1}{2}|{3}{4}", comma, dblqt, "ColorDepth", colorDepth, dblqt);
-            builder.AppendFormat("{0}{1}FailedIA|{2}{3}", comma, dblqt, EnvironmentData.GetValue("FailedIA"), dblqt);
-            builder.AppendFormat("{0}{1}FailedInstall|{2}{3}", comma, dblqt, EnvironmentData.GetValue("FailedInstall"), dblqt);
-            builder.AppendFormat("{0}{1}BackupInstall|{2}{3}", comma, dblqt, EnvironmentData.GetValue("BackupInstall"), dblqt);
-            builder.AppendFormat("{0}{1}Archery|1{2}", comma, dblqt, dblqt);
+            builder.AppendFormat("{0}{1}|{2}{3}", quote, "ScreenRes", screenResolution, quote);
+            builder.AppendFormat("{0}{1}{2}|{3}{4}", comma, quote, "ColorDepth", colorDepth, quote);
+            builder.AppendFormat("{0}{1}FailedIA|{2}{3}", comma, quote, EnvironmentData.GetValue("FailedIA"), quote);
+            builder.AppendFormat("{0}{1}FailedInstall|{2}{3}", comma, quote, EnvironmentData.GetValue("FailedInstall"), quote);
+            builder.AppendFormat("{0}{1}BackupInstall|{2}{3}", comma, quote, EnvironmentData.GetValue("BackupInstall"), quote);
+            builder.AppendFormat("{0}{1}Archery|1{2}", comma, quote, quote);
 
             return builder.ToString();
         }

@@ -1,4 +1,4 @@
-// Stand-in for the embedded-browser library: event arguments of the browser controls and the script-object repository.
+// Stand-in for the embedded-browser library: event arguments of the browser controls and of the script-object repository.
 using System;
 
 namespace CefSharp
