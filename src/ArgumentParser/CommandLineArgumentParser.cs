@@ -15,7 +15,7 @@ namespace Intuit.Dalvevik.Ttd.Views.ArgumentParser
     {
         private static readonly string TAG = typeof(CommandLineArgumentParser).ToString();
         private static CommandLineArgumentParser instance;
-        private static object singleInstance = new object();
+        private static object instanceLock = new object();
         private Dictionary<string, ParamKey> appParameters;
 
         /// <summary>
@@ -24,7 +24,7 @@ namespace Intuit.Dalvevik.Ttd.Views.ArgumentParser
         /// </summary>
         public static CommandLineArgumentParser GetInstance()
         {
-            lock (singleInstance)
+            lock (instanceLock)
             {
                 if (instance == null)
                 {

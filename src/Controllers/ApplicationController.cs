@@ -95,8 +95,8 @@ namespace Intuit.Dalvevik.Ttd.Views.Controllers
             CommandLineArgumentParser.GetInstance().Parse(args);
 
             //start analytics
-            Analytics.IAnalytics AnalyticsTracking = ServicesContainer.Ioc.Resolve<Analytics.IAnalytics>();
-            AnalyticsTracking.StartEventTracking();
+            Analytics.IAnalytics analytics = ServicesContainer.Ioc.Resolve<Analytics.IAnalytics>();
+            analytics.StartEventTracking();
             
             //track metrics
             ApplicationMetrics.Application_Launched.SendMetrics();
@@ -254,8 +254,8 @@ namespace Intuit.Dalvevik.Ttd.Views.Controllers
         {
             if (e is NavigateEventArgs)
             {
-                var navigationAction = (e as NavigateEventArgs);
-                app.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new NavigateDelegate(Navigate), navigationAction.NavigateAction);
+                var navigateEventArgs = e as NavigateEventArgs;
+                app.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new NavigateDelegate(Navigate), navigateEventArgs.NavigateAction);
             }
             else
             {
@@ -316,7 +316,7 @@ namespace Intuit.Dalvevik.Ttd.Views.Controllers
         /// <summary>
         ///  This method handles the navigation delegation between player and native.
         /// </summary>
-        /// <param name="fAction"></param>
+        /// <param name="action"></param>
         internal delegate void NavigateDelegate(FlowAction action);
         /// <summary>
         /// Must run on the UI thread, because it creates and assigns WPF controls. Handlers reach
@@ -375,33 +375,33 @@ namespace Intuit.Dalvevik.Ttd.Views.Controllers
 
                         break;
                     case FlowType.Native:
-                        string assembly = _iHandler.GetInfo("assembly").ToString();
-                        string type = _iHandler.GetInfo("type").ToString();
-                        string unknowAssembly = "Navigating to an unknown assembly - " + assembly + " and type - " + type;
-                        ObjectHandle unknownPlayer;
+                        string assembly = _iHandler.GetInfo("assembly");
+                        string type = _iHandler.GetInfo("type");
+                        string unknownAssemblyMessage = "Navigating to an unknown assembly - " + assembly + " and type - " + type;
+                        ObjectHandle nativeScreen;
 
                         try
                         {
                             // Only TypeLoadException is turned into InvalidOperationException.
                             // Other load failures propagate unchanged.
-                            unknownPlayer = Activator.CreateInstance(assembly, type);
+                            nativeScreen = Activator.CreateInstance(assembly, type);
                         }
                         catch (TypeLoadException e)
                         {
-                            Log.Error(TAG, unknowAssembly, e);
-                            throw new InvalidOperationException(unknowAssembly + e.Message);
+                            Log.Error(TAG, unknownAssemblyMessage, e);
+                            throw new InvalidOperationException(unknownAssemblyMessage + e.Message);
                         }
 
                         // The created object must unwrap to a WPF UserControl. Anything else is
                         // treated as an unknown assembly.
-                        if (unknownPlayer != null && unknownPlayer.Unwrap() != null && unknownPlayer.Unwrap() is UserControl)
+                        if (nativeScreen != null && nativeScreen.Unwrap() != null && nativeScreen.Unwrap() is UserControl)
                         {
                             Log.Info(TAG, "Navigating to FlowType - " + FlowType.Native + ", Assembly - " + assembly + " and Type - " + type);
-                            playerUserControl = (UserControl)unknownPlayer.Unwrap();
+                            playerUserControl = (UserControl)nativeScreen.Unwrap();
                         }
                         else
                         {
-                            throw new InvalidOperationException(unknowAssembly);
+                            throw new InvalidOperationException(unknownAssemblyMessage);
                         }
                         break;
                     default:

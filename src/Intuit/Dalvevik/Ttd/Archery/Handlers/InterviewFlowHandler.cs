@@ -186,7 +186,7 @@ namespace Intuit.Dalvevik.Ttd.Archery.Handlers
             {
                 // An empty or "start" current state means navData itself is deserialized as the
                 // state; otherwise the state comes from the uiAction entry named "on" plus the
-                // action, e.g. "onNEXT", which is then cached.
+                // action, e.g. "onNext", which is then cached.
                 if (string.IsNullOrEmpty(tempData.ToString()) || tempData.ToString().Equals(START_KEY))
                 {
                     navigationState = JsonConvert.DeserializeObject<NavigationState>(navData.ToString());
@@ -248,7 +248,7 @@ namespace Intuit.Dalvevik.Ttd.Archery.Handlers
                 navInfo[CURRENT_STATE_KEY] = currentState.ToString();
             }
             // The response is not checked, so a failed report still resets the defaults.
-            string response = ServiceBus.SyncPut(ServiceConstants.END_POINTS.NavigationService.ToString(), string.Empty, string.Empty,
+            ServiceBus.SyncPut(ServiceConstants.END_POINTS.NavigationService.ToString(), string.Empty, string.Empty,
                 navInfo.ToString());
             resetDefaults();
         }
