@@ -125,7 +125,7 @@ namespace Intuit.Dalvevik.Ttd.Views.CustomControls
             // Each hyperlink gets its own handler, so links in HTML text open whatever
             // OpenLinksInBrowser is. Marking the event handled keeps the box-level handler from
             // opening it a second time.
-            GetVisualChildren(flowDocument).OfType<Hyperlink>().ToList().ForEach(i =>
+            GetLogicalDescendants(flowDocument).OfType<Hyperlink>().ToList().ForEach(i =>
             {
                 i.RequestNavigate += HyperlinkNavigate;
             });
@@ -134,13 +134,13 @@ namespace Intuit.Dalvevik.Ttd.Views.CustomControls
         /// <summary>
         /// This walks the logical tree depth first, yielding each parent before its children.
         /// </summary>
-        private static IEnumerable<DependencyObject> GetVisualChildren(DependencyObject root)
+        private static IEnumerable<DependencyObject> GetLogicalDescendants(DependencyObject root)
         {
             foreach (DependencyObject child in LogicalTreeHelper.GetChildren(root).OfType<DependencyObject>())
             {
                 yield return child;
 
-                foreach (DependencyObject grandChild in GetVisualChildren(child))
+                foreach (DependencyObject grandChild in GetLogicalDescendants(child))
                     yield return grandChild;
             }
         }

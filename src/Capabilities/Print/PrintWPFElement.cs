@@ -16,8 +16,7 @@ namespace Intuit.Dalvevik.Ttd.Views.Capabilities.Print
         public static void Print(FrameworkElement container)
         {
             PrintDialog printDialog = new PrintDialog();
-            bool? showDialog = printDialog.ShowDialog();
-            if (showDialog.GetValueOrDefault() == true && showDialog.HasValue == true)
+            if (printDialog.ShowDialog() == true)
             {
                 System.Printing.PrintCapabilities capabilities = printDialog.PrintQueue.GetPrintCapabilities(printDialog.PrintTicket);
 
@@ -31,17 +30,17 @@ namespace Intuit.Dalvevik.Ttd.Views.Capabilities.Print
                 container.LayoutTransform = new ScaleTransform(scale, scale);
 
                 //get the size of the printer page
-                Size sz = new Size(container.ActualWidth, container.ActualHeight);
-                Size sz1 = new Size(capabilities.PageImageableArea.ExtentWidth, capabilities.PageImageableArea.ExtentHeight);
-                container.Measure(sz1);
+                Size originalSize = new Size(container.ActualWidth, container.ActualHeight);
+                Size pageSize = new Size(capabilities.PageImageableArea.ExtentWidth, capabilities.PageImageableArea.ExtentHeight);
+                container.Measure(pageSize);
 
                 //update the layout of the visual to the printer page size.
-                container.Arrange(new Rect(new System.Windows.Point(capabilities.PageImageableArea.OriginWidth, capabilities.PageImageableArea.OriginHeight), sz1));
+                container.Arrange(new Rect(new System.Windows.Point(capabilities.PageImageableArea.OriginWidth, capabilities.PageImageableArea.OriginHeight), pageSize));
 
                 printDialog.PrintVisual(container, "Print Results");
                 container.LayoutTransform = currentTransformation;
-                container.Measure(sz);
-                container.Arrange(new Rect(new System.Windows.Point(0, 0), sz));
+                container.Measure(originalSize);
+                container.Arrange(new Rect(new System.Windows.Point(0, 0), originalSize));
             }
         }
     }
