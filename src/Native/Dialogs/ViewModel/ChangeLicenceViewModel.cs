@@ -16,7 +16,7 @@ namespace Intuit.Dalvevik.Ttd.Views.Native.Dialogs.ViewModel
         private UserControl ChangeLicenceUC = null;
 
         #region Command Declarations
-        private RelayCommand rContinueBtnCommand;
+        private RelayCommand continueBtnCommand;
         #endregion
         #endregion
 
@@ -55,12 +55,12 @@ namespace Intuit.Dalvevik.Ttd.Views.Native.Dialogs.ViewModel
         {
             get
             {
-                if (this.rContinueBtnCommand == null)
+                if (this.continueBtnCommand == null)
                 {
-                    this.rContinueBtnCommand = new RelayCommand(new Action(() => this.ContinueBtnCommandHandler()));
+                    this.continueBtnCommand = new RelayCommand(new Action(() => this.ContinueBtnCommandHandler()));
                 }
 
-                return this.rContinueBtnCommand;
+                return this.continueBtnCommand;
             }
         }
 

@@ -81,8 +81,7 @@ namespace Intuit.Dalvevik.Ttd.Views.Native.Registration.UserControls
 
         private void OnRegistrationUserControlLoaded(object sender, RoutedEventArgs e)
         {
-            RegistrationPageLoadedEventArgs registrationPageLoadedEventArgs = new RegistrationPageLoadedEventArgs();
-            RegistrationPageLoaded?.Invoke(this, registrationPageLoadedEventArgs);
+            RegistrationPageLoaded?.Invoke(this, new RegistrationPageLoadedEventArgs());
 
             // Closing is hooked on Loaded rather than in the constructor because the parent window
             // does not exist earlier.
@@ -109,8 +108,7 @@ namespace Intuit.Dalvevik.Ttd.Views.Native.Registration.UserControls
         {
             if (result)
             {
-                RegistrationCompletedEventArgs eventArgs = new RegistrationCompletedEventArgs(result);
-                RegistrationCompleted?.Invoke(this, eventArgs);
+                RegistrationCompleted?.Invoke(this, new RegistrationCompletedEventArgs(result));
 
                 // The view model may report completion from a worker thread, so window calls are
                 // marshalled to the UI thread.
@@ -120,8 +118,7 @@ namespace Intuit.Dalvevik.Ttd.Views.Native.Registration.UserControls
                         // Setting DialogResult while the dialog is open is what closes it and ends
                         // its ShowDialog call with true; it assumes the control is attached to a
                         // window.
-                        Window parentWindow = Window.GetWindow(this);
-                        parentWindow.DialogResult = true;
+                        Window.GetWindow(this).DialogResult = true;
                     });
             }
         }
@@ -136,7 +133,7 @@ namespace Intuit.Dalvevik.Ttd.Views.Native.Registration.UserControls
         }
 
         // Number - Only
-        private void PreviewTextInput(object sender, TextCompositionEventArgs e)
+        private void PreviewNumberTextInput(object sender, TextCompositionEventArgs e)
         {
             // Cancels any typed text the helper rejects as numeric; pasted text does not raise
             // this event.

@@ -127,8 +127,7 @@ namespace Intuit.Dalvevik.Ttd.Views.Native.TurboTax.Interview
 
         public void SetToolBar(IntPtr toolbarHandle)
         {
-            HwndHostEx hostEx = new HwndHostEx(toolbarHandle);
-            Toolbar_host.Child = hostEx;
+            Toolbar_host.Child = new HwndHostEx(toolbarHandle);
         }
 
         internal virtual void OnFormsModeCallbackEvent(FormsModeCallbackEventArgs e)
@@ -146,8 +145,7 @@ namespace Intuit.Dalvevik.Ttd.Views.Native.TurboTax.Interview
         /// </summary>
         public void SetForms(IntPtr formsHandle, bool isFormsMode)
         {
-            HwndHostEx hostEx = new HwndHostEx(formsHandle);
-            Forms_Host.Child = hostEx;
+            Forms_Host.Child = new HwndHostEx(formsHandle);
             
             if (isFormsMode)
             {

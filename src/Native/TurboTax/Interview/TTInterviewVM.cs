@@ -36,8 +36,7 @@ namespace Intuit.Dalvevik.Ttd.Views.Native.TurboTax.Interview
         /// </summary>
         private void showFormsMode()
         {
-            FormsModeCallbackEventArgs forms = new FormsModeCallbackEventArgs(this.isFormsMode);
-            ttInterviewUC.OnFormsModeCallbackEvent(forms);
+            ttInterviewUC.OnFormsModeCallbackEvent(new FormsModeCallbackEventArgs(this.isFormsMode));
         }
 
         /// <summary>

@@ -8,7 +8,7 @@ namespace Intuit.Dalvevik.Ttd.Views.NativeUtils.ProgressDialog.ViewModel
         #region Private Properties
         
         /// <summary>
-        /// holding  _StatusMessage
+        /// holding StatusMessage
         /// </summary>
         private string statusMessage;
 
