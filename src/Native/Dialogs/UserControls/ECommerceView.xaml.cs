@@ -219,14 +219,14 @@ namespace Intuit.Dalvevik.Ttd.Views.Native.Dialogs.UserControls
 
             // Bind the view model URL with browser.
             // UI is automatically refreshed as URL changes in viewmodel happens.            
-            Binding Binding = new Binding
+            Binding binding = new Binding
             {
                 Source = viewModel,
                 Path = new PropertyPath("URI"),
                 Mode = BindingMode.OneWay,
                 UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
             };
-            BindingOperations.SetBinding(cefWebControl, CefWebControl.AddressProperty, Binding);
+            BindingOperations.SetBinding(cefWebControl, CefWebControl.AddressProperty, binding);
 
             cefPlaceHolder.Content = cefWebControl;
             this.DataContext = myViewModel;
@@ -441,7 +441,6 @@ namespace Intuit.Dalvevik.Ttd.Views.Native.Dialogs.UserControls
             {
                 if (cefWebControl != null && e != null)
                 {
-                    System.Windows.Size NewSize = (Size)e.NewSize;
                     double dNewCWWidth = e.NewSize.Width - 10;
                     double dNewCWHeight = e.NewSize.Height - 25;
                     if (dNewCWWidth > 0)
